@@ -1,0 +1,814 @@
+using System;
+using System.IO.Ports;
+using Microsoft.Win32;
+
+using Common;
+using Balluff.RFID;
+using RFID;
+
+namespace RFID
+{
+    /// <summary>
+    /// Methods and properties for interfacing to the Balluff ZENTAVIO M 8.16 RFID Interface.
+    /// </summary>
+    public class RFIDInterfaceM : RFIDInterface
+    {
+        public string mErrorString = string.Empty;
+
+        protected ConnectionHandle mConnection = new ConnectionHandle();
+        protected Config mSettings = null;
+        protected BISMReader mReader = null;
+        protected BISVERSION mVer = new BISVERSION();
+        private bool mInitialized = false;
+        /// <summary>
+        /// Set at the start of each polling loop in Read and ReadNext and compared against the read
+        /// timeout.
+        /// </summary>
+        protected DateTime mStartRead = DateTime.Now;
+
+        #region Constructors
+
+        /// <summary>
+        /// Default constructor for class
+        /// </summary>
+        public RFIDInterfaceM()
+        {
+            mErrorString = "";
+        }
+
+        /// <summary>
+        /// Constructor for the class
+        /// </summary>
+        /// <param name="aSettings">RFID Config settings for this reader</param>
+        public RFIDInterfaceM(Config aSettings)
+        {
+            mErrorString = "";
+            Settings = aSettings;
+
+            // These placeholders are what GetDLLVersion compares against to decide whether the
+            // library still needs to be queried.
+            mVer.Version = Properties.Resources.Unknown;
+            mVer.SystemType = Properties.Resources.Unknown;
+            mVer.DateOfRelease = Properties.Resources.Unknown;
+        }
+
+        /// <summary>
+        /// Constructor for the class
+        /// </summary>
+        /// <param name="aSettings">RFID Config settings for this reader</param>
+        /// <param name="aInitialize">Initialize the reader when we create the object</param>
+        public RFIDInterfaceM(Config aSettings, bool aInitialize)
+        {
+            mErrorString = "";
+            Settings = aSettings;
+
+            mVer.Version = Properties.Resources.Unknown;
+            mVer.SystemType = Properties.Resources.Unknown;
+            mVer.DateOfRelease = Properties.Resources.Unknown;
+
+            if (aInitialize)
+            {
+                // mInitialized is set only here. Later calls to Initialize, Open or CloseReader do
+                // not change what IsInitialized returns.
+                mInitialized = Initialize();
+            }
+        }
+
+        #endregion
+
+        #region Methods
+        /// <summary>
+        /// Returns whether or not this object was initialized or not.
+        /// </summary>
+        /// <returns></returns>
+        public bool IsInitialized()
+        {
+            return mInitialized;
+        }
+
+        /// <summary>
+        /// Gets the RFID Config settings associated with this reader object
+        /// </summary>
+        public Config Settings
+        {
+            get { return mSettings; }
+            set { mSettings = value; }
+        }
+
+        private void test()
+        {
+            int port;
+            string readData;
+            int status1;
+            int status2;
+
+            try
+            {
+                mConnection = new ConnectionHandle();
+
+                if (mReader == null) mReader = new BISMReader();
+
+                port = mReader.OpenCOMPort(1, ref mConnection);
+            }
+            catch (Exception ex)
+            {
+                Logger.append("RFIDInterface - Initialize - " + ex.Message, Logger.ALL);
+            }
+
+            if (mReader != null)
+            {
+                readData = "";
+                status1 = mReader.OpenReader(ref mConnection, false, 0);
+                status2 = mReader.ReadData(mConnection, 0, 40, ref readData);
+
+
+                mReader.CloseReader(ref mConnection);
+            }
+
+
+        }
+
+        /// <summary>
+        /// Initializes the reader COM port
+        /// </summary>
+        public bool Initialize()
+        {
+            bool ret = true;
+
+            try
+            {
+                mConnection = new ConnectionHandle();
+
+                mReader = new BISMReader();
+
+                // The OpenCOMPort result is not checked here. This method reports false only when
+                // an exception is thrown. The port number is fixed at 1.
+                int port = mReader.OpenCOMPort(1, ref mConnection);
+                mErrorString = "";
+            }
+            catch (Exception ex)
+            {
+                Logger.append("RFIDInterface - Initialize - " + ex.Message, Logger.ALL);
+                ret = false;
+            }
+            return ret;
+        }
+
+        /// <summary>
+        /// Opens the COM port for the reader
+        /// </summary>
+        /// <returns>Success</returns>
+        public bool Open()
+        {
+            bool ret = true;
+            try
+            {
+                // Acts only when no reader object exists. If one already exists, returns true
+                // without touching the port.
+                if (mReader == null)
+                {
+                    mConnection = new ConnectionHandle();
+                    mReader = new BISMReader();
+                    int iRet = mReader.OpenCOMPort(1, ref mConnection);
+                    if (iRet == 51 /* COMPORT_OPEN */)
+                    {
+                        mErrorString = "";
+
+                    }
+                    else
+                    {
+                        mErrorString = ConvertErrorCode(iRet);
+                        ret = false;
+                    }
+
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.append("RFIDInterface - Open - " + ex.Message, Logger.ALL);
+                ret = false;
+            }
+            return ret;
+        }
+
+        /// <summary>
+        /// Gets the RFID Config settings associated with this reader object
+        /// </summary>
+        public Config GetSettings()
+        {
+            return mSettings;
+        }
+
+        /// <summary>
+        /// Resets the reader/antenna
+        /// </summary>
+        /// <returns>Success of operation</returns>
+        public bool ResetReader()
+        {
+            int err = 0;
+            string mensaje;
+            // With no reader object, nothing is sent and err stays 0.
+            if (mReader != null) err = mReader.ResetReader(mConnection);
+
+            mensaje = string.Empty;
+            if (err != 0) mensaje = ConvertErrorCode(err);
+            return true;
+        }
+
+        /// <summary>
+        /// Closes the COM port for the reader
+        /// </summary>
+        /// <returns>Success</returns>
+        public bool CloseReader()
+        {
+            bool ret = false;
+            if (mReader != null)
+            {
+                try
+                {
+                    // The CloseReader and CloseCOMPort results are not checked. Once both calls
+                    // return without throwing, mReader is set to null and the method reports true.
+                    int iRet = mReader.CloseReader(ref mConnection);
+                    iRet = mReader.CloseCOMPort(ref mConnection);
+                    mReader = null;
+                    ret = true;
+                }
+                catch (Exception ex)
+                {
+                    Logger.append("RFIDInterface - CloseReader - " + ex.Message, Logger.ALL);
+                }
+            }
+            return ret;
+        }
+
+        /// <summary>
+        /// Reads data from the RFID tag
+        /// </summary>
+        /// <param name="aOffset">Block Number to start reading from (block size associated with code tag). Block 0 is the first block on the tag.</param>
+        /// <param name="aLength">How much data to read (number of blocks)</param>
+        /// <returns>Result of operation (string)</returns>
+        public string Read(uint aOffset, uint aLength)
+        {
+            string ret = "";
+            // Needs settings keys "codetagtype" and "usecrccheck". Convert.ToBoolean accepts
+            // "true"/"false" in any case, treats a null string as false and throws FormatException
+            // for other text.
+            ret = Read(aOffset, aLength, GetSettings().getAppSettingValue("codetagtype"), Convert.ToBoolean(GetSettings().getAppSettingValue("usecrccheck")));
+
+            return ret;
+        }
+
+        /// <summary>
+        /// Reads data from the RFID tag
+        /// </summary>
+        /// <param name="aStartOffset">Offset to start reading from (Block Number)</param>
+        /// <param name="aLength">How much data to read (Blocks)</param>
+        /// <param name="aCodeTagType">Code Type to use to read tag i.e. ISO File</param>
+        /// <param name="aUseCRCCheck">Whether or not to check CRC on write</param>
+        /// <returns>Success</returns>
+        protected string Read(uint aStartOffset, uint aLength, string aCodeTagType, bool aUseCRCCheck)
+        {
+            string ret = "";
+
+            uint newCodeTag = ConvertCodeTag(aCodeTagType);
+
+            try
+            {
+                if (mReader == null)
+                    mReader = new BISMReader();
+
+                mConnection = new ConnectionHandle();
+
+                int count = 0;
+                int iRet = mReader.OpenCOMPort(1, ref mConnection);
+                // Retries the port up to 10 more times (11 attempts in all), closing and renewing
+                // the handle before each attempt. 51 is the reader library's "COM port open" code,
+                // the only result treated as success.
+                while (iRet != 51 && count < 10)
+                {
+                    iRet = mReader.COMPortState(1);
+                    iRet = mReader.CloseCOMPort(ref mConnection);
+                    mConnection = new ConnectionHandle();
+                    count++;
+                    iRet = mReader.OpenCOMPort(1, ref mConnection);
+                }
+
+
+                if (iRet == 51)
+                {
+                    // CodeTagType on the new handle is set to 0 before OpenReader is given the
+                    // converted code tag type.
+                    mConnection.CodeTagType = 0;
+                    int reader = mReader.OpenReader(ref mConnection, aUseCRCCheck, newCodeTag);
+
+                    count = 0;
+
+                    // 57 is the "reader opened" code. Like the port, the reader gets up to 10 more
+                    // attempts, each preceded by ReLoadUSB and CloseReader.
+                    while (reader != 57 && count < 10)
+                    {
+                        mReader.ReLoadUSB(mConnection);
+                        reader = mReader.CloseReader(ref mConnection);
+                        count++;
+                        reader = mReader.OpenReader(ref mConnection, false, newCodeTag);
+                    }
+
+                    //Success
+                    if (reader == 57)
+                    {
+                        // A readtimeout of 0 falls back to 5 seconds. For example, readtimeout 0
+                        // polls for up to 5 s, and readtimeout 3 polls for up to 3 s.
+                        int iReadTimeout = Settings.getAppSettingInt("readtimeout");
+                        if (iReadTimeout == 0)
+                            iReadTimeout = 5;
+
+                        TimeSpan ts = new TimeSpan(0, 0, iReadTimeout);
+                        mStartRead = DateTime.Now;
+                        int iDCPresent = 2;
+                        // ReadData returning 2 means keep polling. Any other result ends the loop
+                        // at once, and so does reaching the timeout.
+                        while (iDCPresent == 2 && DateTime.Now - mStartRead < ts)
+                        {
+                            iDCPresent = mReader.ReadData(mConnection, aStartOffset, aLength, ref ret);
+                        }
+                        // Every non-zero final result, including a timeout still at 2, is reported
+                        // as NoDCPresent rather than through ConvertErrorCode.
+                        if (iDCPresent != 0)
+                            mErrorString = Properties.Resources.NoDCPresent;
+                    }
+                    else
+                        mErrorString = ConvertErrorCode(reader);
+                }
+                else
+                {
+                    //Failure
+                    mErrorString = ConvertErrorCode(iRet);
+                }
+
+            }
+            catch (Exception ex)
+            {
+                Logger.append("RFIDInterface - Read - " + ex.Message, Logger.ALL);
+                mErrorString = "Error: " + ex.Message;
+            }
+            finally
+            {
+                mReader.CloseReader(ref mConnection);
+                int ret2 = mReader.CloseCOMPort(ref mConnection);
+                mReader = null;
+            }
+
+            return ret;
+        }
+
+        public ReadThread ReadContinuous(uint aOffset, uint aLength, int aBank)
+        {
+            ReadThread ret = null;
+
+            // Initialize replaces mReader and mConnection and opens the port. The reader opened
+            // here stays open for ReadNext, and CloseReader must be called to release it.
+            if (Initialize() && mReader != null)
+            {
+                uint newCodeTag = ConvertCodeTag(Settings.getAppSettingValue("codetagtype"));
+                try
+                {
+                    int mReader1 = mReader.OpenReader(ref mConnection, Convert.ToBoolean(Settings.getAppSettingValue("usecrccheck")), newCodeTag);
+
+                    ReadThread reader = new ReadThread(this, Settings);
+                    // Unchecked uint-to-int casts, so values above int.MaxValue become negative.
+                    reader.Offset = (int)aOffset;
+                    reader.Length = (int)aLength;
+                    ret = reader;
+                }
+                catch (Exception)
+                {
+                }
+            }
+
+            return ret;
+        }
+
+        public string ReadNext(uint aOffset, uint aLength)
+        {
+            string ret = string.Empty;
+            // Works on the connection left open by ReadContinuous. It does not open or close the
+            // port or the reader itself.
+            if (mReader != null)
+            {
+                int iReadTimeout = Settings.getAppSettingInt("readtimeout");
+                if (iReadTimeout == 0) 
+                    iReadTimeout = 5;
+
+                TimeSpan ts = new TimeSpan(0, 0, iReadTimeout);
+                int iDCPresent = 2;
+                mStartRead = DateTime.Now;
+                // Same polling rule as in Read: repeat while ReadData returns 2, until the
+                // timeout.
+                while (iDCPresent == 2 && DateTime.Now - mStartRead < ts)
+                {
+                    iDCPresent = mReader.ReadData(mConnection, aOffset, aLength, ref ret);
+                }
+
+                // The stored message comes from GetLastError, not from the loop's last ReadData
+                // result. A success stores the NoError text, not an empty string.
+                int error = mReader.GetLastError();
+                mErrorString = ConvertErrorCode(error);
+            }
+
+            return ret;
+        }
+
+        public bool Write(uint aOffset, string aData)
+        {
+            // Same settings keys and parsing as Read(uint, uint).
+            bool ret = Write(aOffset, GetSettings().getAppSettingValue("codetagtype"), Convert.ToBoolean(GetSettings().getAppSettingValue("usecrccheck")), aData);
+
+            return ret;
+        }
+
+        /// <summary>
+        /// Writes data to the RFID tag
+        /// </summary>
+        /// <param name="iStartOffset">Offset to start writing to (Block number)</param>
+        /// <param name="aCodeTagType">Code Type to use to write tag i.e. ISO File</param>
+        /// <param name="aUseCRCCheck">Whether or not to check CRC on write</param>
+        /// <returns>Success</returns>
+        protected bool Write(uint iStartOffset, string aCodeTagType, bool aUseCRCCheck, string strBuffer)
+        {
+            bool ret = false;
+
+            mErrorString = "";
+
+            // Initialize builds a new reader and handle and opens the port on every write. The
+            // finally block closes both and sets mReader to null.
+            if (Initialize() && mReader != null)
+            {
+                uint newCodeTag = ConvertCodeTag(aCodeTagType);
+                try
+                {
+                    int reader = mReader.OpenReader(ref mConnection, aUseCRCCheck, newCodeTag);
+
+                    // The length passed is the string's character count.
+                    int sizeData = mReader.WriteData(mConnection, iStartOffset, strBuffer, (uint)strBuffer.Length);
+                    int error = mReader.GetLastError();
+                    // Success is judged from GetLastError, not from the WriteData return value.
+                    ret = (error == 0);
+                    mErrorString = ConvertErrorCode(error);
+                }
+                catch (Exception ex)
+                {
+                    Logger.append("RFIDInterface - Write - " + ex.Message, Logger.ALL);
+                    ret = false;
+                }
+                finally
+                {
+                    CloseReader();
+
+                }
+
+
+            }
+            return ret;
+        }
+
+        /// <summary>
+        /// Get the status of the reader
+        /// </summary>
+        /// <returns></returns>
+        public int GetStatus()
+        {
+            int ret = 0;
+            try
+            {
+
+            }
+            catch (Exception ex)
+            {
+                Logger.append("RFIDInterface - GetStatus - " + ex.Message, Logger.ALL);
+            }
+            return ret;
+        }
+
+        /// <summary>
+        /// Gets the error string associated with the last operation
+        /// </summary>
+        /// <returns>Error String of Last operation</returns>
+        public string GetErrorString()
+        {
+            return mErrorString;
+        }
+
+        public string GetDLLVersion()
+        {
+            string ret = Properties.Resources.Unknown;
+            try
+            {
+                ret = mVer.Version;
+
+                // The library is asked for version details only while Version still holds the
+                // Unknown placeholder. The filled-in mVer is then reused by later calls.
+                if (ret == Properties.Resources.Unknown)
+                {
+                    // A separate BISMReader is used, so mReader and mConnection are left
+                    // untouched.
+                    int iRet = new BISMReader().GetDLLVersion(ref mVer);
+                }
+                ret = mVer.Version;
+            }
+            catch (Exception ex)
+            {
+                Logger.append("RFIDInterface - GetDLLVersion - " + ex.Message, Logger.ALL);
+            }
+            return ret;
+        }
+
+        /// <summary>
+        /// Returns the Unknown placeholder until GetDLLVersion has filled mVer.
+        /// </summary>
+        public string GetSystemType()
+        {
+            string ret = Properties.Resources.Unknown;
+            try
+            {
+                ret = mVer.SystemType;
+            }
+            catch (Exception ex)
+            {
+                Logger.append("RFIDInterface - GetSystemType - " + ex.Message, Logger.ALL);
+            }
+            return ret;
+        }
+
+        /// <summary>
+        /// Returns the Unknown placeholder until GetDLLVersion has filled mVer.
+        /// </summary>
+        public string GetDateOfRelease()
+        {
+            string ret = Properties.Resources.Unknown;
+            try
+            {
+                ret = mVer.DateOfRelease;
+            }
+            catch (Exception ex)
+            {
+                Logger.append("RFIDInterface - GetDateOfRelease - " + ex.Message, Logger.ALL);
+            }
+            return ret;
+        }
+
+        /// <summary>
+        /// Converts the error code passed to an english message
+        /// </summary>
+        /// <param name="iErr">Error code returned from the HF reader</param>
+        /// <returns>English version of error code message</returns>
+        public string ConvertErrorCode(int iErr)
+        {
+            string ret = "";
+
+            switch (iErr)
+            {
+                case 8:
+                    ret = Properties.Resources.BccError;
+                    break;
+
+                case 9:
+                    ret = Properties.Resources.CableError;
+                    break;
+
+                case 75:
+                    ret = Properties.Resources.ChangeReaderKey;
+                    break;
+
+                case 76:
+                    ret = Properties.Resources.ChangeTagKey;
+                    break;
+
+                case 52:
+                    ret = Properties.Resources.ComPortClosed;
+                    break;
+
+                case 53:
+                    ret = Properties.Resources.ComPortExists;
+                    break;
+
+                case 54:
+                    ret = Properties.Resources.ComPortNotExists;
+                    break;
+
+                case 51:
+                    ret = Properties.Resources.ComPortOpen;
+                    break;
+
+                case 49:
+                    ret = Properties.Resources.ComPortUsed;
+                    break;
+
+                case 1069:
+                    ret = Properties.Resources.DataOver1024Bytes;
+                    break;
+
+                case 68:
+                    ret = Properties.Resources.DataCarrierInitFailed;
+                    break;
+
+                case 15:
+                    ret = Properties.Resources.DCAddr;
+                    break;
+
+                case 14:
+                    ret = Properties.Resources.DCCrc;
+                    break;
+
+                case 16:
+                    ret = Properties.Resources.DCFuncNotSupported;
+                    break;
+
+                case 61:
+                    ret = Properties.Resources.DLLVersionExists;
+                    break;
+
+                case 18:
+                    ret = Properties.Resources.Eeprom;
+                    break;
+
+                case 63:
+                    ret = Properties.Resources.FreePortObject;
+                    break;
+
+                case 13:
+                    ret = Properties.Resources.HeadCommunication;
+                    break;
+
+                case 6:
+                    ret = Properties.Resources.Interface;
+                    break;
+
+                case 66:
+                    ret = Properties.Resources.InvalidCommHandle;
+                    break;
+
+                case 12:
+                    ret = Properties.Resources.NewCmdHeadSelect;
+                    break;
+
+                case 10:
+                    ret = Properties.Resources.NewCmdRead;
+                    break;
+
+                case 11:
+                    ret = Properties.Resources.NewCmdWrite;
+                    break;
+
+                case 65:
+                    ret = Properties.Resources.NoAnswer;
+                    break;
+
+                case 1:
+                    ret = Properties.Resources.NoDCPresent;
+                    break;
+
+                case 64:
+                    ret = Properties.Resources.NoFreePortObject;
+                    break;
+
+                case 62:
+                    ret = Properties.Resources.OtherPortsUsed;
+                    break;
+
+                case 82:
+                    ret = Properties.Resources.PowerOffRWHead;
+                    break;
+
+                case 2:
+                    ret = Properties.Resources.ReadError;
+                    break;
+
+                case 0:
+                    ret = Properties.Resources.NoError;
+                    break;
+
+                case 83:
+                    ret = Properties.Resources.ReadComPort;
+                    break;
+
+                case 3:
+                    ret = Properties.Resources.ReadDCRemoved;
+                    break;
+
+                case 59:
+                    ret = Properties.Resources.ReaderClosed;
+                    break;
+
+                case 60:
+                    ret = Properties.Resources.ReaderClosing;
+                    break;
+
+                case 55:
+                    ret = Properties.Resources.ReaderExist;
+                    break;
+
+                case 67:
+                    ret = Properties.Resources.ReaderInitFailed;
+                    break;
+
+                case 56:
+                    ret = Properties.Resources.ReaderNotExist;
+                    break;
+
+                case 57:
+                    ret = Properties.Resources.ReaderOpened;
+                    break;
+
+                case 58:
+                    ret = Properties.Resources.ReaderOpening;
+                    break;
+
+                case 70:
+                    ret = Properties.Resources.TooSmallData;
+                    break;
+
+                case 80:
+                    ret = Properties.Resources.ReloadUSB;
+                    break;
+
+                case 50:
+                    ret = Properties.Resources.RWHeadUsed;
+                    break;
+
+                case 7:
+                    ret = Properties.Resources.TelegramFormat;
+                    break;
+
+                case 71:
+                    ret = Properties.Resources.TestReader;
+                    break;
+
+                case 74:
+                    ret = Properties.Resources.TurnOffAnt;
+                    break;
+
+                case 73:
+                    ret = Properties.Resources.TurnOnAnt;
+                    break;
+
+                case -1:
+                    ret = Properties.Resources.Unknown;
+                    break;
+
+                case 72:
+                    ret = Properties.Resources.UnknownCodeTag;
+                    break;
+
+                case 79:
+                    ret = Properties.Resources.UnloadUSB;
+                    break;
+
+                case 81:
+                    ret = Properties.Resources.USBPortInit;
+                    break;
+
+                case 4:
+                    ret = Properties.Resources.Write;
+                    break;
+
+                case 84:
+                    ret = Properties.Resources.WriteComPort;
+                    break;
+
+                case 5:
+                    ret = Properties.Resources.WriteDCRemoved;
+                    break;
+
+                case 78:
+                    ret = Properties.Resources.WrongCodeTagType;
+                    break;
+
+                case 77:
+                    ret = Properties.Resources.WrongKeyLength;
+                    break;
+
+                default:
+                    ret = Properties.Resources.ErrorCodeNotInList;
+                    break;
+            }
+
+            return ret;
+        }
+
+        /// <summary>
+        /// Matches by substring, ignoring case, so "Mifare Classic" gives 1 and "ISO15693 File"
+        /// gives 2. Any other text also gives 2, and a null argument throws NullReferenceException.
+        /// </summary>
+        private uint ConvertCodeTag(string aCodeTagType)
+        {
+            uint ret = 2; // ISO
+            if (aCodeTagType.ToLower().Contains("mifare"))
+                ret = 1;
+            else if (aCodeTagType.ToLower().Contains("iso15693"))
+                ret = 2;
+
+            return ret;
+        }
+        #endregion
+    }
+}
