@@ -7,14 +7,14 @@ namespace Common
 	/// Declarations for the Windows CE core library coredll.dll. The constants are static fields
 	/// rather than const, so they are read at run time and can be assigned.
 	/// </summary>
-	internal class Win32
+	internal unsafe class Win32
 	{
 		#region constants
 		/// <summary>
 		/// CreateFileW signals failure with this value (-1), not with a zero handle, so results
 		/// must be compared against it.
 		/// </summary>
-		public static IntPtr INVALID_HANDLE_VALUE = (IntPtr)(-1);
+		public static void* INVALID_HANDLE_VALUE = (void*)(-1);
 
 		//
 		// Generic Access Rights
@@ -99,17 +99,17 @@ namespace Common
 			IntPtr hTemplateFile);
 
 		[DllImport("coredll.dll")]
-		public static extern int CloseHandle(IntPtr hObject);
+		public static extern int CloseHandle(void* hObject);
 		[DllImport("coredll.dll")]
-		public static extern int DeviceIoControl(IntPtr hDevice, uint dwIoControlCode,
-			IntPtr lpInBuffer, uint nInBufferSize,
-			IntPtr lpOutBuffer, uint nOutBufferSize,
-			out uint lpBytesReturned, IntPtr lpOverlapped);
+		public static extern int DeviceIoControl(void* hDevice, uint dwIoControlCode,
+			void* lpInBuffer, uint nInBufferSize,
+			void* lpOutBuffer, uint nOutBufferSize,
+			uint* lpBytesReturned, void* lpOverlapped);
 
 		[DllImport("coredll.dll", CharSet=CharSet.Unicode)]
 		public static extern IntPtr CreateMsgQueue(string lpFileName, IntPtr lpMsgQueueOptions);
 		[DllImport("coredll.dll")]
-		public static extern int CloseMsgQueue(IntPtr hObject);
+		public static extern int CloseMsgQueue(void* hObject);
 		[DllImport("coredll.dll")]
 		public static extern bool ReadMsgQueue(IntPtr hObject, IntPtr pInputBuffer,
 			uint inputBufferSize, out uint pBytesReturned, uint timeOut, out uint flags);
