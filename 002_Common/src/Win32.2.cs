@@ -5,11 +5,11 @@ namespace Common
     /// </summary>
     public enum ByteOrder
     {
-        LittleEndian, BigEndian
+        LittleEndian, BigEndian, BYTE0123 = LittleEndian
     }
 
     public enum HeadType
     {
-        C, M, L, U
+        C, M, L, U, Invalid = -1, CLIENT = C, CLIENT_MODBASE = M, CLIENT_UHF = U
     }
 }

@@ -66,7 +66,7 @@ namespace TelteLor
         private static Common.Config mUserConfig = null;
         private static Common.Config mRegistration = null;
         private static Common.Config mBarcodeConfig = null;
-        private static string mAppPath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+        private static string mAppPath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
         private static string mConfigFiles   = @"/Flash Disk/TelteLor";
         private static string mSavePath = mConfigFiles;
         private static string mTemplatePath = Path.Combine(mConfigFiles,"Templates");
@@ -85,7 +85,7 @@ namespace TelteLor
         [MTAThread]
         static void Main(string[] args)
         {
-            TelteLor.Common.Logger.ClearLogs();
+            Common.Logger.ClearLogs();
             mAppConfig = new Common.Config(AppPath + @"\AppConfig.xml");
             string mac = GetMacAddress();
             mRegistration = RegistrationInfo;
@@ -279,7 +279,7 @@ namespace TelteLor
             }
             catch (Exception ex)
             {
-                TelteLor.Common.Logger.append("Exception generating code for " + aSerial.ToString() + ": " + ex.Message,TelteLor.Common.Logger.ERROR);
+                Common.Logger.append("Exception generating code for " + aSerial.ToString() + ": " + ex.Message,Common.Logger.ERROR);
             }
             return code;
         }
@@ -297,7 +297,7 @@ namespace TelteLor
                 }
                 catch (Exception ex)
                 {
-                    TelteLor.Common.Logger.append("Exception checking license: " + ex.Message, TelteLor.Common.Logger.ERROR);
+                    Common.Logger.append("Exception checking license: " + ex.Message, Common.Logger.ERROR);
                 }
             }
             return wasOK;
