@@ -605,15 +605,15 @@ namespace TelteLor
 
         /// <summary>
         /// The option list sits next to the template under the same name with .csv:
-        /// "\Templates\Tag.xml" gives "\templates\tag.csv". The path is lower-cased before the
-        /// replace, so "Tag.XML" works too. A fresh list is set even when the file is missing, so
-        /// options from an earlier template never carry over.
+        /// "\Templates\Tag.xml" gives "\Templates\Tag.csv", and "Tag.XML" works too. A fresh
+        /// list is set even when the file is missing, so options from an earlier template never
+        /// carry over.
         /// </summary>
         protected bool ReadLists(string aTemplateFile)
         {
             bool success = true;
             FileInfo file = new FileInfo(aTemplateFile);
-            string name = file.FullName.ToLower().Replace(".xml", ".csv");
+            string name = Path.ChangeExtension(file.FullName, ".csv");
             if (File.Exists(name))
             {
                 Program.FieldOptionList = new FieldOptionList();
