@@ -8,6 +8,7 @@ using System.Data;
 using System.ServiceModel;
 using System.Runtime.InteropServices;
 using System.Text;
+using ZENTAVIO;
 
 namespace TelteLor
 {
@@ -87,6 +88,7 @@ namespace TelteLor
         {
             TelteLor.Common.Logger.ClearLogs();
             mAppConfig = new Common.Config(AppPath + @"\AppConfig.xml");
+            ServiceAddress = mAppConfig.getAppSettingValue("serviceaddress");
             string mac = GetMacAddress();
             mRegistration = RegistrationInfo;
             long key = mRegistration.getAppSettingLong("activation");

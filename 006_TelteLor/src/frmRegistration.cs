@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Common;
+using ZENTAVIO;
 
 namespace TelteLor
 {

@@ -6,6 +6,7 @@ namespace ZENTAVIO
     using System.ServiceModel;
     using Microsoft.Tools;
     using Microsoft.Tools.ServiceModel;
+    using TelteLor;
     
     
     
