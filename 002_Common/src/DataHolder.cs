@@ -360,8 +360,8 @@ namespace Common
             {
                 try
                 {
-                    // Positions here are indexes into aData starting at 0. absoluteoffset is taken
-                    // as an index into aData as well.
+                    // Positions here are indexes into aData starting at 0, which holds the tag from
+                    // DataOffset on. absoluteoffset is a tag position, as in PackData.
                     int lLoc = 0;
 
                     string lCode;
@@ -384,7 +384,7 @@ namespace Common
                         lAbs = lItem.GetItemInt("absoluteoffset");
 
                         if (lAbs > 0)
-                            lLoc = lAbs;
+                            lLoc = lAbs - mOffset;
 
                         //collect the byte data available
                         if (lLoc < aData.Length)
@@ -399,10 +399,10 @@ namespace Common
                             lBytes = GetBytes(lValue);
 
                             // For BigEndian, the numeric codes have their bytes reversed here.
-                            // ascii and bcd keep stored order, and float applies its own order
-                            // below. This means binary and byte read the field's last stored byte
-                            // when BigEndian.
-                            if (mByteOrder == ByteOrder.BigEndian && lCode != "ascii" && lCode != "float" && lCode != "bcd")
+                            // ascii and bcd keep stored order, and float and double apply their own
+                            // order below. This means binary and byte read the field's last stored
+                            // byte when BigEndian.
+                            if (mByteOrder == ByteOrder.BigEndian && lCode != "ascii" && lCode != "float" && lCode != "double" && lCode != "bcd")
                                 lBytes = lBytes.Reverse().ToArray();
 
                             switch (lCode)
@@ -513,8 +513,7 @@ namespace Common
                                     break;
                                 case "double":
                                     lBinary = new byte[8];
-                                    // double is reversed above, so both byte orders end up reading
-                                    // the field's first byte as the most significant one.
+                                    // Like float, double skips the reversal above.
                                     if (mByteOrder == ByteOrder.BigEndian)
                                     {
                                         lBinary[0] = lBytes[0];
@@ -799,7 +798,9 @@ namespace Common
                             continue;
 
                         case "bcd":
-                            lBytes = StringToBCD(lItem.GetItemString("value"), lLen, mByteOrder);
+                            // StringToBCD fills from the last byte; reversed, the first digits come
+                            // first, as ParseData reads them.
+                            lBytes = StringToBCD(lItem.GetItemString("value"), lLen, mByteOrder).Reverse().ToArray();
                             lRetStr = GetBytesString(lBytes, lLen);
 
                             if (lRetStr.Length < lLen)
