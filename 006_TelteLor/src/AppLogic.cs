@@ -915,10 +915,11 @@ namespace TelteLor
         } // end ReadCSVLists
 
         /// <summary>
-        /// Loads values from a CSV file into the items of aDH. The column count must equal the item
-        /// count. Column i is written to item i by position, so the columns must be in the
-        /// template's order. Each row overwrites the last, so after a three-row file the items hold
-        /// row three. If reading fails midway, aDH keeps whatever values were already set.
+        /// Loads values from a CSV file into the items of aDH. The column count, less a leading
+        /// Timestamp column, must equal the item count. Column i is written to item i by position,
+        /// so the columns must be in the template's order. Each row overwrites the last, so after a
+        /// three-row file the items hold row three. If reading fails midway, aDH keeps whatever
+        /// values were already set.
         /// </summary>
         protected bool ReadCSV(DataHolder aDH, string aFileName, bool aIgnoreValues)
         {
@@ -938,11 +939,14 @@ namespace TelteLor
 
                 int fieldscnt = reader.FieldCount;
                 string[] headers = reader.GetFieldHeaders();
+                // A file written by SaveCSV starts with its "Timestamp" column, which is skipped.
+                int first = fieldscnt > 0 && headers[0] == "Timestamp" ? 1 : 0;
 
-                if (fieldscnt == aDH.Data.Count)
+                if (fieldscnt - first == aDH.Data.Count)
                 {
-                    foreach (string header in headers)
+                    for (int h = first; h < fieldscnt; h++)
                     {
+                        string header = headers[h];
                         if (!aDH.HasField(header))
                         {
                             ReadErrorMsg = TelteLor.Properties.Resources.FileReadTemplateNotMatch + " " + header;
@@ -957,9 +961,9 @@ namespace TelteLor
                     {
                         // loop through each field in the record, adding it to the
                         // holder
-                        for (int i = 0; i < fieldscnt; i++)
+                        for (int i = first; i < fieldscnt; i++)
                         {
-                            aDH.Data[i].SetItem("value", reader[i]);
+                            aDH.Data[i - first].SetItem("value", reader[i]);
                         } // end for
                     } // end while
                 }// end if name count same
