@@ -110,7 +110,7 @@ namespace Common
 		public static extern IntPtr CreateMsgQueue(string lpFileName, IntPtr lpMsgQueueOptions);
 		[DllImport("coredll.dll")]
 		public static extern int CloseMsgQueue(void* hObject);
-		[DllImport("coredll.dll")]
+		[DllImport("coredll.dll", SetLastError=true)]
 		public static extern bool ReadMsgQueue(IntPtr hObject, IntPtr pInputBuffer,
 			uint inputBufferSize, out uint pBytesReturned, uint timeOut, out uint flags);
 		[DllImport("coredll.dll")]
