@@ -33,8 +33,7 @@ namespace LicenseService
                 if (lName == "HelloWorld")
                     lAnswer = "Hello World";
                 else if (lName == "ActivateCheck" || lName == "Activate")
-                    lAnswer = "Activation refused: registration code '" + (string)lCall.Element(mService + "aRegistrationCode")
-                        + "' for serial '" + (string)lCall.Element(mService + "aSerialNumber") + "' is not licensed by this service.";
+                    lAnswer = "Activation refused: no licence is held for serial " + (string)lCall.Element(mService + "aSerialNumber") + ".";
                 XElement lBody;
                 if (lAnswer != null)
                     lBody = new XElement(mService + (lName + "Response"), new XElement(mService + (lName + "Result"), lAnswer));
