@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
+using System.Net.NetworkInformation;
 using Barcode;
 using Common;
 using Imager;
@@ -55,6 +56,15 @@ namespace Tests
                 File.WriteAllText(Path.Combine(Dir, "Test Trigger"), "down\nup\n");
                 Assert.Equal("pressed released", Take(events) + " " + Take(events));
             }
+        }
+
+        [Fact]
+        public void MacAddressIsThisMachinesFirstAdapterAsDecimal()
+        {
+            PhysicalAddress lMac = NetworkInterface.GetAllNetworkInterfaces()
+                .Where(n => n.NetworkInterfaceType != NetworkInterfaceType.Loopback && n.GetPhysicalAddress().GetAddressBytes().Length > 0)
+                .First().GetPhysicalAddress();
+            Assert.Equal(Convert.ToUInt64(lMac.ToString(), 16).ToString(), TelteLor.Program.GetMacAddress());
         }
     }
 }
