@@ -38,6 +38,7 @@ namespace Tests
                 File.Copy(Path.Combine(Root, "stubs/Balluff.RFID/sample-tag.txt"), Path.Combine(Device, "tag.txt"));
                 Program.AppConfig.setAppSettingValue("rfidtype", "c");
                 Program.SavePath = Device;
+                typeof(Program).GetField("mUserConfig", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new Config(Path.Combine(Device, "userSettings.xml")));
                 foreach (string lName in new string[] { "Part", "Stock" })
                     Program.Templates[lName] = new FileInfo(Path.Combine(Device, "Templates/" + lName + ".xml"));
                 Program.Databases["Parts"] = new FileInfo(Path.Combine(Device, "Database/Parts.csv"));

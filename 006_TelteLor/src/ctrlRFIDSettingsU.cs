@@ -154,7 +154,7 @@ namespace TelteLor
                         if (val < 500 || val > 3000 || (val % 10) > 0)
                         {
                             OK = false;
-                            MessageBox.Show("Transmit Power " + Properties.Resources.ValidateMustBeInRange + " 10 - 3000 ");
+                            MessageBox.Show("Transmit Power " + Properties.Resources.ValidateMustBeInRange + " 500 - 3000 ");
                         }
                         else 
                             Config.TransmitPower = val;
