@@ -1,11 +1,17 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.Drawing;
 using System.IO;
+using System.Threading;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Common;
+using RFID;
 using TelteLor;
+using Timer = System.Windows.Forms.Timer;
 using Xunit;
 
 // Program's state is static and the stand-ins read environment variables: one test at a time.
@@ -23,7 +29,8 @@ namespace Tests
         static string Root = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(ProgramTests).Assembly.Location), "../../../.."));
 
         /// <summary>
-        /// Loads the template lists and the first template as Main does, and opens the main window.
+        /// Prepares Program as Main does (device folder, its userSettings.xml and help, template and
+        /// database lists, head C) and opens the main window on the first template.
         /// </summary>
         public static frmHome Home()
         {
@@ -36,7 +43,11 @@ namespace Tests
                     File.Copy(lFile, lCopy);
                 }
                 File.Copy(Path.Combine(Root, "stubs/Balluff.RFID/sample-tag.txt"), Path.Combine(Device, "tag.txt"));
-                Program.AppConfig.setAppSettingValue("rfidtype", "c");
+                File.Copy(Path.Combine(Root, "stubs/Symbol.RFID3/sample-tags.txt"), Path.Combine(Device, "tags.txt"));
+                new Config(Path.Combine(Device, "userSettings.xml")).setAppSettingValue("DataPath", Device);
+                Static("mConfigFiles", Device);
+                Static("mUserConfig", new Config(Path.Combine(Device, "userSettings.xml")));
+                Static("mHelpPath", Path.Combine(Device, "Help"));
                 Program.SavePath = Device;
                 foreach (string lName in new string[] { "Part", "Stock" })
                     Program.Templates[lName] = new FileInfo(Path.Combine(Device, "Templates/" + lName + ".xml"));
@@ -45,8 +56,81 @@ namespace Tests
                 Program.Licensed = true;
             }
             Environment.SetEnvironmentVariable("BIS_TAG_FILE", Path.Combine(Device, "tag.txt"));
+            Environment.SetEnvironmentVariable("RFID3_TAGS", Path.Combine(Device, "tags.txt"));
+            Program.AppConfig.setAppSettingValue("rfidtype", "c");
+            if (!(Program.Logic.RFID is RFIDInterfaceC))
+                Program.Logic.selectRFIDInterface("", false, true);
             Program.Logic.SetTemplate(Path.Combine(Device, "Templates/Part.xml"));
+            ComboBox lTemplates = Get<ComboBox>(Program.MainForm, "cmbTemplate");
+            lTemplates.SelectedIndex = -1;
+            lTemplates.SelectedItem = "Part";
             return Program.MainForm;
+        }
+
+        static void Static(string aName, object aValue)
+        {
+            typeof(Program).GetField(aName, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, aValue);
+        }
+
+        /// <summary>
+        /// Answers the windows the next call opens: a timer on this thread hands each open form to
+        /// the steps in turn; a step returns true once it has dealt with the form. A modal window
+        /// still open after 30 s is closed, so no test hangs.
+        /// </summary>
+        static void Answer(params Func<Form, bool>[] aSteps)
+        {
+            Timer lTimer = new Timer { Interval = 200 };
+            int lStep = 0, lTicks = 0;
+            lTimer.Tick += delegate
+            {
+                bool lLate = ++lTicks > 150;
+                foreach (Form lForm in Application.OpenForms.Cast<Form>().Where(x => x.Visible).Reverse().ToArray())
+                {
+                    if (lLate && lForm.Modal)
+                        lForm.Close();
+                    else if (lStep < aSteps.Length && aSteps[lStep](lForm))
+                        lStep++;
+                }
+                if (lStep == aSteps.Length || lLate)
+                    lTimer.Stop();
+            };
+            lTimer.Start();
+        }
+
+        /// <summary>
+        /// A step for a window of type T.
+        /// </summary>
+        static Func<Form, bool> On<T>(Func<T, bool> aStep) where T : Form
+        {
+            return x => x is T && aStep((T)x);
+        }
+
+        /// <summary>
+        /// A step that sets up a window of type T and clicks its button aButton.
+        /// </summary>
+        static Func<Form, bool> Click<T>(string aButton, Action<T> aSetUp) where T : Form
+        {
+            return On<T>(x =>
+            {
+                aSetUp(x);
+                Get<Button>(x, aButton).PerformClick();
+                return true;
+            });
+        }
+
+        /// <summary>
+        /// A step that notes the title of a message box and closes it.
+        /// </summary>
+        static Func<Form, bool> Message(List<string> aTitles)
+        {
+            return x =>
+            {
+                if (x.GetType().Name != "MessageBoxForm")
+                    return false;
+                aTitles.Add(x.Text);
+                x.Close();
+                return true;
+            };
         }
 
         public static T Get<T>(object aObject, string aName)
@@ -54,9 +138,9 @@ namespace Tests
             return (T)aObject.GetType().GetField(aName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(aObject);
         }
 
-        public static void Call(object aObject, string aName)
+        public static void Call(object aObject, string aName, params object[] aArguments)
         {
-            aObject.GetType().GetMethod(aName, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(aObject, new object[] { aObject, EventArgs.Empty });
+            aObject.GetType().GetMethod(aName, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(aObject, aArguments.Length > 0 ? aArguments : new object[] { aObject, EventArgs.Empty });
         }
 
         static string Value(DataHolder aHolder, string aField)
@@ -141,6 +225,257 @@ namespace Tests
             lLogic.SetTemplate(Path.Combine(Device, "Templates/Stock.xml"));
             Assert.False(aType == ".csv" ? lLogic.OpenCSVFile(lFile) : lLogic.OpenFile(lFile));
             Assert.NotEqual("", lLogic.ReadErrorMsg);
+        }
+
+        [Fact]
+        public void TheHeadIsChosenAtFirstStartAndChangedFromAbout()
+        {
+            Home();
+            string lAppConfig = Path.Combine(Program.AppPath, "AppConfig.xml");
+            Program.AppConfig.setAppSettingValue("rfidtype", "");
+            try
+            {
+                Answer(Click<frmSelectType>("btnOK", x => Get<RadioButton>(x, "radM").Checked = true));
+                AppLogic lLogic = new AppLogic(Program.CurrentTemplate);
+                Assert.IsType<RFIDInterfaceM>(lLogic.RFID);
+                Assert.Equal("Part", lLogic.TemplateHolder.Name);
+                Assert.Equal("m", new Config(lAppConfig).getAppSettingValue("rfidtype"));
+
+                List<string> lTitles = new List<string>();
+                Answer(Click<frmSelectType>("btnOK", x => Get<RadioButton>(x, "radU").Checked = true), Message(lTitles));
+                Call(new About(), "btnChangeHead_Click");
+                Assert.Equal("u", new Config(lAppConfig).getAppSettingValue("rfidtype"));
+                Assert.Single(lTitles);
+            }
+            finally
+            {
+                Home();
+            }
+        }
+
+        [Fact]
+        public void OnHeadUAReadWithoutEPCScansAndThePickedTagIsReadNext()
+        {
+            frmHome lHome = Home();
+            List<string> lScanned = new List<string>();
+            try
+            {
+                Program.AppConfig.setAppSettingValue("rfidtype", "u");
+                Program.Logic.selectRFIDInterface(Path.Combine(Device, "Templates/Stock.xml"), false, true);
+                Program.Logic.EPCNumber = "";
+                lHome.LoadDataHolder(Program.Logic.DataHolder, true);
+                Answer(Click<frmUHFScan>("btnReadData", x => { }),
+                    On<frmUHFScan>(x =>
+                    {
+                        DataTable lTable = Get<DataGrid>(x, "dgScanData").DataSource as DataTable;
+                        if (lTable == null || lTable.Rows.Count < 3 || (int)lTable.Rows[0]["Count"] < 2)
+                            return false;
+                        lScanned.AddRange(lTable.Rows.Cast<DataRow>().Select(r => r["TagID"].ToString().Substring(20)));
+                        Get<Button>(x, "btnStopScan").PerformClick();
+                        return true;
+                    }),
+                    On<frmUHFScan>(x =>
+                    {
+                        if (Get<object>(x, "mReadThread") != null)
+                            return false;
+                        Get<DataGrid>(x, "dgScanData").CurrentRowIndex = 1;
+                        Call(x, "dgScanData_Click");
+                        return true;
+                    }));
+                Call(lHome, "btnReadData_Click");
+                Panel lPanel = lHome.pnlDataPanel;
+                Assert.Equal(new[] { "0101", "0102", "0103" }, lScanned);
+                Assert.Equal("30395DFA8312A4C000000102", lPanel.Controls["optbEPCNum"].Text);
+                Call(lHome, "btnReadData_Click");
+                Assert.Equal("BOLT-M8X30", lPanel.Controls["optbPartNumber"].Text);
+                Assert.Equal("500", lPanel.Controls["optbQuantity"].Text);
+                Assert.Equal("B2-11", lPanel.Controls["optbLocation"].Text);
+            }
+            finally
+            {
+                Home();
+            }
+        }
+
+        [Fact]
+        public void AScannedBarcodeFillsTheFocusedFieldAndThoseAfterItOrWarns()
+        {
+            frmHome lHome = Home();
+            Panel lPanel = lHome.pnlDataPanel;
+            List<string> lTitles = new List<string>();
+            lHome.Show();
+            try
+            {
+                lPanel.Controls["optbDate"].Focus();
+                Call(lHome, "BarcodeReadEvent", (object)new[] { "20240315Bay 12 Shelf C" });
+                Assert.Equal("20240315", lPanel.Controls["optbDate"].Text);
+                Assert.Equal("Bay 12 Shelf C", lPanel.Controls["optbLocation"].Text);
+                Answer(Message(lTitles));
+                lPanel.Controls["optbLocation"].Focus();
+                Call(lHome, "BarcodeReadEvent", (object)new[] { "Bay 3 Shelf A, row 2" });
+                Assert.Equal("Bay 3 Shelf A, r", lPanel.Controls["optbLocation"].Text);
+                Assert.Equal(new[] { TelteLor.Properties.Resources.BarcodeRead }, lTitles);
+            }
+            finally
+            {
+                lHome.Hide();
+            }
+        }
+
+        [Fact]
+        public void PartQueryReadsTheTagAndListsTheMatchingFields()
+        {
+            frmHome lHome = Home();
+            Get<ComboBox>(lHome, "cmbPQueryField1").SelectedItem = "Part Number";
+            Get<ComboBox>(lHome, "cmbPQueryField2").SelectedItem = "Quantity";
+            Get<TextBox>(lHome, "txtPQueryField1").Text = "PN-10024#";
+            Get<TextBox>(lHome, "txtPQueryField2").Text = ">100";
+            Call(lHome, "btnPQueryRead_Click");
+            Assert.Equal(new object[] { "Part Number: PN-100245", "Quantity: 250" }, Get<ListBox>(lHome, "lstPQueryResults").Items.Cast<object>());
+            Assert.Equal(Color.Green, Get<PictureBox>(lHome, "picPQueryStatus").BackColor);
+            Get<TextBox>(lHome, "txtPQueryField2").Text = "<100";
+            Call(lHome, "btnPQueryRead_Click");
+            Assert.Empty(Get<ListBox>(lHome, "lstPQueryResults").Items);
+            Assert.Equal(Color.Red, Get<PictureBox>(lHome, "picPQueryStatus").BackColor);
+        }
+
+        [Fact]
+        public void DatabaseSearchAsksItsPasswordListsTheMatchesAndLoadsOne()
+        {
+            frmHome lHome = Home();
+            ListBox lResults = Get<ListBox>(lHome, "lstDBResults");
+            List<string> lTitles = new List<string>();
+            Program.UserConfig.setAppSettingValue("DBPassword", "db");
+            try
+            {
+                Get<ComboBox>(lHome, "cmbDBQueryDatabase").SelectedItem = "Parts";
+                Get<ComboBox>(lHome, "cmbDBQueryField1").SelectedItem = "Quantity";
+                Get<TextBox>(lHome, "txtDBQueryField1").Text = ">600";
+                Answer(Click<frmPassword>("btnOK", x => Get<TextBox>(x, "tbPassword").Text = "xx"), Message(lTitles));
+                Call(lHome, "btnDBQuerySearch_Click");
+                Assert.Equal(new[] { TelteLor.Properties.Resources.DBQuery }, lTitles);
+                Assert.Empty(lResults.Items);
+
+                Answer(Click<frmPassword>("btnOK", x => Get<TextBox>(x, "tbPassword").Text = "db"));
+                Call(lHome, "btnDBQuerySearch_Click");
+                Assert.Equal(new object[] { "Quantity: 800", "Quantity: 640" }, lResults.Items.Cast<object>());
+                Assert.Equal("2 Results found", Get<Label>(lHome, "lblDBQueryNumFound").Text);
+                lResults.SelectedIndex = 1;
+                Call(lHome, "btnDBQueryLoad_Click");
+                Assert.Equal(0, Get<TabControl>(lHome, "tabMain").SelectedIndex);
+                Assert.Equal("PN-200311", lHome.pnlDataPanel.Controls["optbPartNumber"].Text);
+                Assert.Equal("Bay 3 Shelf B", lHome.pnlDataPanel.Controls["optbLocation"].Text);
+
+                Static("mReadBeforeQuery", true);
+                Get<ComboBox>(lHome, "cmbDBQueryField1").SelectedItem = "Part Number";
+                Answer(Click<frmPassword>("btnOK", x => Get<TextBox>(x, "tbPassword").Text = "db"));
+                Call(lHome, "btnDBQuerySearch_Click");
+                Assert.Equal(new object[] { "Part Number: PN-100245" }, lResults.Items.Cast<object>());
+            }
+            finally
+            {
+                Static("mReadBeforeQuery", false);
+                Program.UserConfig.setAppSettingValue("DBPassword", "");
+            }
+        }
+
+        [Fact]
+        public void DataLoggingAppendsEachReadToOneFileAndSingleTagLoggingWritesOneFileEach()
+        {
+            frmHome lHome = Home();
+            string lLogs = Path.Combine(Device, "logs");
+            Program.SavePath = lLogs;
+            try
+            {
+                Get<CheckBox>(lHome, "chkDataLogging").CheckState = CheckState.Checked;
+                Call(lHome, "btnReadData_Click");
+                Call(lHome, "btnReadData_Click");
+                string lLog = Directory.GetFiles(lLogs).Single();
+                Assert.Equal(3, File.ReadAllLines(lLog).Length);
+                Assert.StartsWith("Timestamp,Part Number,", File.ReadAllLines(lLog)[0]);
+
+                Get<CheckBox>(lHome, "chkSingleTagLoggin").CheckState = CheckState.Checked;
+                Assert.False(Get<CheckBox>(lHome, "chkDataLogging").Checked);
+                Call(lHome, "btnReadData_Click");
+                Thread.Sleep(1000);
+                Call(lHome, "btnReadData_Click");
+                Assert.Equal(new[] { 3, 2, 2 }, Directory.GetFiles(lLogs).OrderBy(x => x == lLog ? 0 : 1).Select(x => File.ReadAllLines(x).Length));
+            }
+            finally
+            {
+                Get<CheckBox>(lHome, "chkSingleTagLoggin").CheckState = CheckState.Unchecked;
+                Program.SavePath = Device;
+            }
+        }
+
+        [Fact]
+        public void StartChecksTheLicenceAndShowsTheLastTemplate()
+        {
+            Home();
+            Form lOld = Program.MainForm;
+            FieldInfo[] lStatics = typeof(Program).GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Where(x => !x.IsLiteral).ToArray();
+            object[] lSaved = lStatics.Select(x => x.GetValue(null)).ToArray();
+            List<string> lSeen = new List<string>();
+            Program.AppConfig.setAppSettingValue("LastTemplate", Path.Combine(Device, "Templates/Stock.xml"));
+            try
+            {
+                Answer(On<frmRegistration>(x => { x.Close(); return true; }), Message(lSeen), On<frmHome>(x =>
+                {
+                    if (x == lOld)
+                        return false;
+                    lSeen.Add(Get<ComboBox>(x, "cmbTemplate").SelectedItem + " " + x.pnlDataPanel.Controls.OfType<Control>().Count(c => c.Name.StartsWith("optb")));
+                    x.Close();
+                    return true;
+                }));
+                typeof(Program).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new string[0] });
+                Assert.Equal(new[] { "", "Stock 7" }, lSeen);
+                Assert.False(Program.Licensed);
+                Assert.True(File.Exists(Path.Combine(Program.HelpPath, "TelteLor-Help.html")));
+            }
+            finally
+            {
+                for (int i = 0; i < lStatics.Length; i++)
+                    lStatics[i].SetValue(null, lSaved[i]);
+            }
+        }
+
+        [Fact]
+        public void ClosingTheMainWindowReleasesTheTriggers()
+        {
+            Home();
+            string lTriggers = Path.Combine(Device, "triggers"), lOld = Environment.GetEnvironmentVariable("TRIGGER_DIR");
+            Directory.CreateDirectory(lTriggers);
+            Environment.SetEnvironmentVariable("TRIGGER_DIR", lTriggers);
+            frmHome lHome = new frmHome(Program.Logic);
+            try
+            {
+                Get<Form>(lHome, "mSplash").Close();
+                lHome.Show();
+                Press(lTriggers);
+                Assert.Equal(Color.Green, Get<PictureBox>(lHome, "picStatus").BackColor);
+                Program.Logic.SetTemplate(Path.Combine(Device, "Templates/Part.xml"));
+                lHome.FormClosed += delegate { Press(lTriggers); };
+                lHome.Close();
+                Assert.Equal("", Value(Program.Logic.DataHolder, "Part Number"));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TRIGGER_DIR", lOld);
+                Home();
+            }
+        }
+
+        /// <summary>
+        /// Presses the read trigger and lets the window handle what comes of it.
+        /// </summary>
+        static void Press(string aTriggers)
+        {
+            File.WriteAllText(Path.Combine(aTriggers, "TelteLor Read"), "down\nup\n");
+            for (int i = 0; i < 20; i++)
+            {
+                Thread.Sleep(100);
+                Application.DoEvents();
+            }
         }
     }
 }
