@@ -49,7 +49,6 @@ namespace Tests
                 Static("mUserConfig", new Config(Path.Combine(Device, "userSettings.xml")));
                 Static("mHelpPath", Path.Combine(Device, "Help"));
                 Program.SavePath = Device;
-                typeof(Program).GetField("mUserConfig", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new Config(Path.Combine(Device, "userSettings.xml")));
                 foreach (string lName in new string[] { "Part", "Stock" })
                     Program.Templates[lName] = new FileInfo(Path.Combine(Device, "Templates/" + lName + ".xml"));
                 Program.Databases["Parts"] = new FileInfo(Path.Combine(Device, "Database/Parts.csv"));
