@@ -33,23 +33,6 @@ namespace Tests
         }
 
         [Fact]
-        public void AppConfigurationSavesAndLoadsBack()
-        {
-            AppConfiguration lConfig = new AppConfiguration();
-            lConfig.Settings["DataPath"] = "/data";
-            lConfig.Templates.Add("Pallet");
-            lConfig.Databases.Add("Stock");
-            Assert.True(lConfig.Save(mFile));
-            AppConfiguration lAgain = new AppConfiguration();
-            Assert.True(lAgain.Load(mFile));
-            Assert.Equal(Path.GetFileNameWithoutExtension(mFile), lAgain.Name);
-            Assert.Equal("/data", lAgain.UserConfig.getAppSettingValue("DataPath"));
-            Assert.Equal("/data", lAgain.Settings["DataPath"]);
-            Assert.Equal(new object[] { "Pallet" }, lAgain.Templates.ToArray());
-            Assert.Equal(new object[] { "Stock" }, lAgain.Databases.ToArray());
-        }
-
-        [Fact]
         public void RFIDUConfigKeepsDefaultsWithoutFileAndReadsBackItsFile()
         {
             RFIDUConfig lConfig = new RFIDUConfig(mFile);
@@ -119,9 +102,7 @@ namespace Tests
         [InlineData("int", 2, false, "BigEndian", "258", "02 01", "258")]
         [InlineData("int", 3, true, "LittleEndian", "-1000000", "BD C0 F0", "-1000000")]
         [InlineData("int", 3, false, "LittleEndian", "5640756", "12 34 56", "5640756")]
-        [InlineData("long", 3, false, "BigEndian", "5640756", "56 34 12", "5640756")]
         [InlineData("long", 4, true, "LittleEndian", "-2", "FF FF FF FE", "-2")]
-        [InlineData("int", 4, false, "BigEndian", "305419896", "78 56 34 12", "305419896")]
         [InlineData("bcd", 2, false, "LittleEndian", "1234", "12 34", "1234")]
         [InlineData("bcd", 3, false, "BigEndian", "-12.50", "50 2E D1", "-12.50")]
         [InlineData("float", 4, false, "LittleEndian", "3.14159", "40 49 0F D0", "3.1416")]

@@ -7,6 +7,7 @@ using System.IO;
 using System.Threading;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Common;
 using RFID;
@@ -174,6 +175,36 @@ namespace Tests
             Assert.Equal("250", lPanel.Controls["optbQuantity"].Text);
             Assert.Equal("Rev 3", lPanel.Controls["optbRevision"].Text);
             Assert.Equal(System.Drawing.Color.Green, Get<PictureBox>(lHome, "picStatus").BackColor);
+        }
+
+        [Fact]
+        public void WriteAsksThenPutsTheScreenValuesOnTheTagOrRefusesAWrongPassword()
+        {
+            frmHome lHome = Home();
+            string lTag = Path.Combine(Device, "tag.txt"), lBefore = File.ReadAllText(lTag);
+            Panel lPanel = lHome.pnlDataPanel;
+            try
+            {
+                lPanel.Controls["optbPartNumber"].Text = "PN-999";
+                lPanel.Controls["optbQuantity"].Text = "77";
+                Answer(x => x.Text == TelteLor.Properties.Resources.WriteData && (x.DialogResult = DialogResult.Yes) == DialogResult.Yes);
+                Call(lHome, "btnWriteData_Click");
+                string lWritten = Regex.Replace(File.ReadAllText(lTag), @"\s", "");
+                Assert.StartsWith("504E2D393939000000", lWritten);
+                Assert.Equal("0000004D", lWritten.Substring(64, 8));
+                Assert.Equal(Color.Green, Get<PictureBox>(lHome, "picStatus").BackColor);
+
+                Program.UserConfig.setAppSettingValue("WritePassword", "pw");
+                lPanel.Controls["optbQuantity"].Text = "88";
+                Answer(Click<frmPassword>("btnOK", x => Get<TextBox>(x, "tbPassword").Text = "xx"));
+                Assert.Equal(TelteLor.Properties.Resources.InvalidPassword + "\n", ViewTests.Messages(() => Call(lHome, "btnWriteData_Click")));
+                Assert.Equal(lWritten, Regex.Replace(File.ReadAllText(lTag), @"\s", ""));
+            }
+            finally
+            {
+                Program.UserConfig.setAppSettingValue("WritePassword", "");
+                File.WriteAllText(lTag, lBefore);
+            }
         }
 
         [Theory]

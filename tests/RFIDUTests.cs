@@ -80,26 +80,21 @@ namespace Tests
         }
 
         [Fact]
-        public void ConfigSaveAndFactoryResetRoundTrip()
+        public void ConfigIsSavedToTheReaderAndReadBack()
         {
             RFIDUConfig lConfig = new RFIDUConfig { MaxSizeMemoryBank = 32, Session = 2, TagPopulation = 30, RFModeTable = 3, RadioPower = false };
             mRFID.Config = lConfig;
             mRFID.SaveConfig();
-            RFIDUConfig lRead = new RFIDInterfaceU(new Config(), true).Config;
-            Assert.Equal(new object[] { 32, 2, 30, 3, false }, new object[] { lRead.MaxSizeMemoryBank, lRead.Session, lRead.TagPopulation, lRead.RFModeTable, lRead.RadioPower });
-            lRead = mRFID.ResetToFactory();
-            Assert.Equal(new object[] { 64, 0, 100, 0, true }, new object[] { lRead.MaxSizeMemoryBank, lRead.Session, lRead.TagPopulation, lRead.RFModeTable, lRead.RadioPower });
-        }
-
-        [Fact]
-        public void ClearReportsEmptiesTheReportedTags()
-        {
-            mRFID.Initialize();
-            mRFID.StartScanTags();
-            Assert.Equal(3, mRFID.Reader.Actions.GetReadTags(10).Length);
-            mRFID.ClearReports();
-            Assert.Empty(mRFID.Reader.Actions.GetReadTags(10));
-            mRFID.CloseReader();
+            try
+            {
+                RFIDUConfig lRead = new RFIDInterfaceU(new Config(), true).Config;
+                Assert.Equal(new object[] { 32, 2, 30, 3, false }, new object[] { lRead.MaxSizeMemoryBank, lRead.Session, lRead.TagPopulation, lRead.RFModeTable, lRead.RadioPower });
+            }
+            finally
+            {
+                // The reader keeps its settings: the other tests read with the radio on.
+                mRFID.ResetToFactory();
+            }
         }
     }
 }

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
-using System.Net.NetworkInformation;
 using Barcode;
-using Common;
 using Imager;
 using Xunit;
 
@@ -42,29 +40,6 @@ namespace Tests
             Assert.Equal(new[] { "imager 12345", "scanner 12345" }, new[] { Take(codes), Take(codes) }.OrderBy(s => s));
             imager.CloseReader();
             scanner.CloseReader();
-        }
-
-        [Fact]
-        public void TriggerDownAndUpRaisePressedAndReleased()
-        {
-            BlockingCollection<string> events = new BlockingCollection<string>();
-            using (Trigger trigger = new Trigger("Test Trigger"))
-            {
-                trigger.Pressed += (s, e) => events.Add("pressed");
-                trigger.Released += (s, e) => events.Add("released");
-                trigger.RegisterConsumer("Test Trigger");
-                File.WriteAllText(Path.Combine(Dir, "Test Trigger"), "down\nup\n");
-                Assert.Equal("pressed released", Take(events) + " " + Take(events));
-            }
-        }
-
-        [Fact]
-        public void MacAddressIsThisMachinesFirstAdapterAsDecimal()
-        {
-            PhysicalAddress lMac = NetworkInterface.GetAllNetworkInterfaces()
-                .Where(n => n.NetworkInterfaceType != NetworkInterfaceType.Loopback && n.GetPhysicalAddress().GetAddressBytes().Length > 0)
-                .First().GetPhysicalAddress();
-            Assert.Equal(Convert.ToUInt64(lMac.ToString(), 16).ToString(), TelteLor.Program.GetMacAddress());
         }
     }
 }

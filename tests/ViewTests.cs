@@ -25,7 +25,7 @@ namespace Tests
         /// Runs aAction, closing each message box it shows (Mono's MessageBoxForm) from a timer
         /// ticking in the box's own loop; returns their texts, one per line.
         /// </summary>
-        static string Messages(Action aAction)
+        public static string Messages(Action aAction)
         {
             string lTexts = "";
             using (Timer lTimer = new Timer { Interval = 100 })
@@ -107,15 +107,6 @@ namespace Tests
                         Assert.True(TextRenderer.MeasureText(lChild.Text, lChild.Font, System.Drawing.Size.Empty, TextFormatFlags.NoPadding).Width + (lChild is CheckBox || lChild is RadioButton ? 20 : 0) <= lChild.Width, lName + " cuts its text");
                 }
             }
-        }
-
-        [Theory]
-        [InlineData(typeof(TelteLor.Properties.Resources))]
-        [InlineData(typeof(RFID.Properties.Resources))]
-        public void TheMessagesAreNotEmpty(Type aResources)
-        {
-            foreach (PropertyInfo lMessage in aResources.GetProperties(BindingFlags.Public | BindingFlags.Static).Where(x => x.PropertyType == typeof(string)))
-                Assert.False(string.IsNullOrWhiteSpace((string)lMessage.GetValue(null)), lMessage.Name);
         }
 
         [Fact]

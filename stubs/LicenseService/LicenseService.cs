@@ -1,8 +1,8 @@
 // Stand-in for the licence web service (LicensingWeb/WebLicense.asmx) that the registration
 // dialog asks for activation through WebLicenseSoapClient. It plays the service as a SOAP 1.1
 // server on 127.0.0.1 at the port given on the command line (default 8731) and answers
-// HelloWorld, ActivateCheck and Activate. It always refuses: ActivateCheck and Activate answer a
-// refusal text, never an empty result and never a key. Any other call gets a SOAP fault.
+// ActivateCheck and Activate. It always refuses: both answer a refusal text, never an empty
+// result and never a key. Any other call gets a SOAP fault.
 // Runs until it is stopped.
 using System;
 using System.Linq;
@@ -30,9 +30,7 @@ namespace LicenseService
                 XElement lCall = XDocument.Load(lContext.Request.InputStream).Root.Element(mSoap + "Body").Elements().First();
                 string lName = lCall.Name.LocalName;
                 string lAnswer = null;
-                if (lName == "HelloWorld")
-                    lAnswer = "Hello World";
-                else if (lName == "ActivateCheck" || lName == "Activate")
+                if (lName == "ActivateCheck" || lName == "Activate")
                     lAnswer = "Activation refused: no licence is held for serial " + (string)lCall.Element(mService + "aSerialNumber") + ".";
                 XElement lBody;
                 if (lAnswer != null)
