@@ -33,6 +33,15 @@ namespace Tests
         }
 
         [Fact]
+        public void ConfigWithARelativeNameIsSavedBesideTheProgram()
+        {
+            string lName = Path.GetFileName(mFile);
+            mFile = Path.Combine(Path.GetDirectoryName(typeof(Config).Assembly.Location), lName);
+            new Config(lName).setAppSettingValue("count", "12");
+            Assert.Equal(12, new Config(mFile).getAppSettingInt("count"));
+        }
+
+        [Fact]
         public void RFIDUConfigKeepsDefaultsWithoutFileAndReadsBackItsFile()
         {
             RFIDUConfig lConfig = new RFIDUConfig(mFile);
@@ -93,7 +102,10 @@ namespace Tests
         [InlineData("ascii", 4, false, "LittleEndian", "AB", "41 42 00 00", "AB")]
         [InlineData("byte", 1, false, "LittleEndian", "200", "C8", "200")]
         [InlineData("binary", 1, false, "LittleEndian", "00000101", "05", "00000101")]
+        [InlineData("binary", 2, false, "BigEndian", "00000101", "00 05", "00000101")]
+        [InlineData("byte", 2, false, "LittleEndian", "200", "C8 00", "200")]
         [InlineData("hex", 2, false, "LittleEndian", "0x12, 0x34", "12 34", "12 34")]
+        [InlineData("hex", 2, false, "LittleEndian", "123", "00 00", "00 00")]
         [InlineData("hex", 2, false, "BigEndian", "12 34", "34 12", "12 34")]
         [InlineData("int", 1, true, "LittleEndian", "-5", "FB", "-5")]
         [InlineData("int", 1, false, "LittleEndian", "251", "FB", "251")]
@@ -105,6 +117,7 @@ namespace Tests
         [InlineData("long", 4, true, "LittleEndian", "-2", "FF FF FF FE", "-2")]
         [InlineData("bcd", 2, false, "LittleEndian", "1234", "12 34", "1234")]
         [InlineData("bcd", 3, false, "BigEndian", "-12.50", "50 2E D1", "-12.50")]
+        [InlineData("bcd", 3, false, "BigEndian", "-12.5", "50 2E D1", "-12.50")]
         [InlineData("float", 4, false, "LittleEndian", "3.14159", "40 49 0F D0", "3.1416")]
         [InlineData("float", 4, false, "BigEndian", "3.14159", "D0 0F 49 40", "3.1416")]
         [InlineData("double", 8, false, "LittleEndian", "2.5", "40 04 00 00 00 00 00 00", "2.5")]
@@ -141,6 +154,34 @@ namespace Tests
             Assert.False(lRead.ParseData(aData));
             Assert.Contains(aError, lRead.LastError);
             Assert.Equal(258, lRead.GetField("A").GetItemInt("value"));
+        }
+
+        [Fact]
+        public void StatementsSkipNullFieldsAndNeedAKey()
+        {
+            DataItem lItem = new DataItem();
+            lItem.SetItem("id", "7");
+            lItem.SetItem("name", "Bolt");
+            Assert.Equal("", lItem.GetUpdateStatement("parts", "code"));
+            Assert.Equal("", lItem.GetRemoveStatement("parts", "code"));
+            Assert.Equal("DELETE FROM parts WHERE id = '7'", lItem.GetRemoveStatement("parts", "id"));
+            lItem.SetItem("note", null);
+            Assert.Equal("INSERT INTO parts (id, name) VALUES ('7', 'Bolt')", lItem.GetInsertStatement("parts"));
+            Assert.Equal("SELECT * FROM parts WHERE id = '7' AND name = 'Bolt'", lItem.GetSelectStatement("parts"));
+            Assert.Equal("UPDATE parts SET name = 'Bolt' WHERE id = '7'", lItem.GetUpdateStatement("parts", "id"));
+        }
+
+        [Fact]
+        public void NumbersAreReadAsDecimals()
+        {
+            DataItem lItem = new DataItem();
+            lItem.SetItem("qty", 5);
+            lItem.SetItem("weight", 2.5);
+            lItem.SetItem("step", "3");
+            Assert.Equal(5m, lItem.GetItemDecimal("qty"));
+            Assert.Equal(2.5m, lItem.GetItemDecimal("weight", 1));
+            Assert.Equal(3m, lItem.GetItemDecimal("step", 1));
+            Assert.Equal(1m, lItem.GetItemDecimal("missing", 1));
         }
     }
 }

@@ -66,7 +66,7 @@ namespace Common
                 {
                     // A name not found as given is taken as relative to the executing assembly's
                     // directory.
-                    string lDirectory = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+                    string lDirectory = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                     mPath = System.IO.Path.Combine(lDirectory, aConfigName);
                 }
                 else

@@ -129,7 +129,7 @@ namespace Common
         /// <returns>True if the fields are the same</returns>
         public bool FieldsMatch(DataHolder aCompare)
         {
-            bool lMatch = true;
+            bool lMatch = Data.Count == aCompare.Data.Count;
 
             int lIdx = 0;
 
@@ -694,13 +694,15 @@ namespace Common
                             byte lBin = 0;
                             try
                             {
-                                // An unparseable value packs as 0. One char is appended whatever
-                                // the length, but the position still advances by lLen.
+                                // An unparseable value packs as 0. The byte is padded to lLen like
+                                // byte, where ParseData reads it back.
                                 lBin = Convert.ToByte(lItem.GetItemString("value"), 2);
                             }
                             catch (Exception) { }
 
-                            lBuild.Append((char)lBin);
+                            lBytes = new byte[lLen];
+                            lBytes[0] = lBin;
+                            lBuild.Append(GetBytesString(lBytes, lLen));
                             //move along
                             lLoc += lLen;
                             continue;
@@ -709,8 +711,8 @@ namespace Common
                             try
                             {
                                 // Accepts forms such as "0x12, 0x34" or "12 34", both reducing to
-                                // "1234". An odd digit count throws inside this try, so nothing is
-                                // appended for the field while the position still advances.
+                                // "1234". An odd digit count or a bad digit throws inside this try,
+                                // and the field packs as lLen zero bytes.
                                 lVal = lItem.GetItemString("value").Replace(" ", "");
                                 lVal = lVal.Replace("0x", "");
                                 lVal = lVal.Replace(",", "");
@@ -725,14 +727,17 @@ namespace Common
 
                                 lBuild.Append(lRetStr);
                             }
-                            catch (Exception) { }
+                            catch (Exception) { lBuild.Append(new string('\0', lLen)); }
                             //move along
                             lLoc += lLen;
                             continue;
                         case "byte":
-                            // The cast keeps the low 8 bits. Example: 300 packs as 44.
+                            // The cast keeps the low 8 bits. Example: 300 packs as 44. The rest of
+                            // the field is '\0'; for BigEndian the byte comes last.
                             byte lH = (byte)(lItem.GetItemInt("value"));
-                            lBuild.Append((char)lH);
+                            lBytes = new byte[lLen];
+                            lBytes[0] = lH;
+                            lBuild.Append(GetBytesString(lBytes, lLen));
                             //move along
                             lLoc += lLen;
                             continue;
@@ -964,6 +969,10 @@ namespace Common
                         lIdx = 0;
                     }
                 }
+
+                // An odd count leaves the last digit as an upper nibble.
+                if (lIdx == 1 && lByteIdx >= 0)
+                    lRet[lByteIdx] = lCollect;
             }
 
             return lRet;

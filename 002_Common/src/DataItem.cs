@@ -320,8 +320,8 @@ namespace Common
       object lItem = GetItem(aColName);
 
       if (lItem != null
-        && (lItem is decimal || lItem is decimal))
-        lResult = Convert.ToDecimal((decimal)lItem);
+        && (lItem is decimal || lItem is double || lItem is int))
+        lResult = Convert.ToDecimal(lItem);
       else if (lItem != null
         && lItem is string)
       {
@@ -340,8 +340,17 @@ namespace Common
       object lItem = GetItem(aColName);
 
       if (lItem != null
-        && (lItem is decimal || lItem is decimal))
-        lResult = Convert.ToDecimal((decimal)lItem);
+        && (lItem is decimal || lItem is double || lItem is int))
+        lResult = Convert.ToDecimal(lItem);
+      else if (lItem != null
+        && lItem is string)
+      {
+        try
+        {
+          lResult = Convert.ToDecimal((string)lItem);
+        }
+        catch (Exception) { lResult = aDefault; }
+      }
       else
         lResult = aDefault;
 
@@ -549,7 +558,7 @@ namespace Common
       {
         if (lResult.Length == 0)
           lResult = new StringBuilder().Append("INSERT INTO " + aTable + " (");
-        if ((string)lEnum.Key != aKeyColumn.ToLower())
+        if ((string)lEnum.Key != aKeyColumn.ToLower() && lEnum.Value != null)
         {
           if (lCols.Length > 0)
             lCols.Append(", ");
@@ -602,6 +611,8 @@ namespace Common
       lResult = "SELECT * FROM " + aTable + " WHERE";
       while (lEnum.MoveNext())
       {
+        if (lEnum.Value == null) continue;
+
         if (aAddAnd)
           lResult = lResult + " AND";
         aAddAnd = true;
@@ -643,31 +654,36 @@ namespace Common
       IDictionaryEnumerator lEnum = GetEnum();
 
       lResult = "SELECT * FROM " + aTable;
+      bool lAddedWhere = false;
       if (GetItem(aKeyColumn) != null)
       {
         if (GetItem(aKeyColumn).GetType() != typeof(int))
           lResult = lResult + " WHERE " + aKeyColumn + " = '" + GetItem(aKeyColumn).ToString().Replace("'", "''") + "'";
         else
           lResult = lResult + " WHERE " + aKeyColumn + " = " + GetItem(aKeyColumn);
+        lAddedWhere = true;
       }
 
       if (aSecondKeyColumn != null
         && aSecondKeyColumn.Length > 0
         && GetItem(aSecondKeyColumn) != null)
       {
+        lResult = lResult + (lAddedWhere ? " AND " : " WHERE ");
         if (GetItem(aSecondKeyColumn).GetType() != typeof(int))
-          lResult = lResult + " AND " + aSecondKeyColumn + " = '" + GetItem(aSecondKeyColumn).ToString().Replace("'", "''") + "'";
+          lResult = lResult + aSecondKeyColumn + " = '" + GetItem(aSecondKeyColumn).ToString().Replace("'", "''") + "'";
         else
-          lResult = lResult + " AND " + aSecondKeyColumn + " = " + GetItem(aSecondKeyColumn);
+          lResult = lResult + aSecondKeyColumn + " = " + GetItem(aSecondKeyColumn);
+        lAddedWhere = true;
       }
       if (aThirdKeyColumn != null
         && aThirdKeyColumn.Length > 0
         && GetItem(aThirdKeyColumn) != null)
       {
+        lResult = lResult + (lAddedWhere ? " AND " : " WHERE ");
         if (GetItem(aThirdKeyColumn).GetType() != typeof(int))
-          lResult = lResult + " AND " + aThirdKeyColumn + " = '" + GetItem(aThirdKeyColumn).ToString().Replace("'", "''") + "'";
+          lResult = lResult + aThirdKeyColumn + " = '" + GetItem(aThirdKeyColumn).ToString().Replace("'", "''") + "'";
         else
-          lResult = lResult + " AND " + aThirdKeyColumn + " = " + GetItem(aThirdKeyColumn);
+          lResult = lResult + aThirdKeyColumn + " = " + GetItem(aThirdKeyColumn);
       }
 
       return lResult;
@@ -697,7 +713,8 @@ namespace Common
         }
         if ((string)lEnum.Key != aKeyColumn.ToLower()
           && (string)lEnum.Key != aSecondKeyColumn.ToLower()
-          && (string)lEnum.Key != aThirdKeyColumn.ToLower())
+          && (string)lEnum.Key != aThirdKeyColumn.ToLower()
+          && lEnum.Value != null)
         {
           if (lInner.Length > 0)
             lInner = lInner + ", ";
@@ -751,7 +768,12 @@ namespace Common
           lResult = lResult + aThirdKeyColumn + " = '" + GetItem(aThirdKeyColumn).ToString().Replace("'", "''") + "'";
         else
           lResult = lResult + aThirdKeyColumn + " = " + GetItem(aThirdKeyColumn);
+        lAddedWhere = true;
       }
+
+      // Without a key value the statement would reach every row.
+      if (!lAddedWhere)
+        lResult = "";
 
       return lResult;
     }
@@ -772,31 +794,41 @@ namespace Common
       IDictionaryEnumerator lEnum = GetEnum();
 
       lResult = "DELETE FROM " + aTable;
+      bool lAddedWhere = false;
       if (GetItem(aKeyColumn) != null)
       {
         if (GetItem(aKeyColumn).GetType() != typeof(int))
           lResult = lResult + " WHERE " + aKeyColumn + " = '" + GetItem(aKeyColumn).ToString().Replace("'", "''") + "'";
         else
           lResult = lResult + " WHERE " + aKeyColumn + " = " + GetItem(aKeyColumn);
+        lAddedWhere = true;
       }
       if (aSecondKeyColumn != null
         && aSecondKeyColumn.Length > 0
         && GetItem(aSecondKeyColumn) != null)
       {
+        lResult = lResult + (lAddedWhere ? " AND " : " WHERE ");
         if (GetItem(aSecondKeyColumn).GetType() != typeof(int))
-          lResult = lResult + " AND " + aSecondKeyColumn + " = '" + GetItem(aSecondKeyColumn).ToString().Replace("'", "''") + "'";
+          lResult = lResult + aSecondKeyColumn + " = '" + GetItem(aSecondKeyColumn).ToString().Replace("'", "''") + "'";
         else
-          lResult = lResult + " AND " + aSecondKeyColumn + " = " + GetItem(aSecondKeyColumn);
+          lResult = lResult + aSecondKeyColumn + " = " + GetItem(aSecondKeyColumn);
+        lAddedWhere = true;
       }
       if (aThirdKeyColumn != null
         && aThirdKeyColumn.Length > 0
         && GetItem(aThirdKeyColumn) != null)
       {
+        lResult = lResult + (lAddedWhere ? " AND " : " WHERE ");
         if (GetItem(aThirdKeyColumn).GetType() != typeof(int))
-          lResult = lResult + " AND " + aThirdKeyColumn + " = '" + GetItem(aThirdKeyColumn).ToString().Replace("'", "''") + "'";
+          lResult = lResult + aThirdKeyColumn + " = '" + GetItem(aThirdKeyColumn).ToString().Replace("'", "''") + "'";
         else
-          lResult = lResult + " AND " + aThirdKeyColumn + " = " + GetItem(aThirdKeyColumn);
+          lResult = lResult + aThirdKeyColumn + " = " + GetItem(aThirdKeyColumn);
+        lAddedWhere = true;
       }
+
+      // Without a key value the statement would reach every row.
+      if (!lAddedWhere)
+        lResult = "";
 
       return lResult;
     }
