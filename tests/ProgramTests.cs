@@ -166,6 +166,18 @@ namespace Tests
         }
 
         [Fact]
+        public void AnOptionListIsSavedAndOpenedAgainWithItsCommasAndQuotes()
+        {
+            FieldOptionList lList = new FieldOptionList();
+            Assert.True(lList.Initialize(Path.Combine(Device, "Templates/Stock.csv")));
+            lList.List[0].Options.Add(new FieldOptionDict("Back, \"held\"", "3,4"));
+            string lFile = Path.Combine(Device, "options" + Guid.NewGuid() + ".csv");
+            Assert.True(lList.Save(lFile));
+            Assert.True(lList.Open(lFile));
+            Assert.Equal(new[] { "In stock 0", "Reserved 1", "Shipped 2", "Back, \"held\" 3,4" }, lList.List.Single().Options.Select(x => x.Name + " " + x.Value));
+        }
+
+        [Fact]
         public void ReadButtonShowsTheTagInTheFields()
         {
             frmHome lHome = Home();
@@ -242,8 +254,13 @@ namespace Tests
         [InlineData(".xml")]
         public void ARecordIsSavedAndOpenedAgainAndAnotherTemplatesFileIsRefused(string aType)
         {
-            Home();
+            frmHome lHome = Home();
             AppLogic lLogic = Program.Logic;
+            int lFiles = Directory.GetFiles(Device).Length;
+            Answer(x => x.Modal && x.GetType().Name != "MessageBoxForm" && x.Text.Length > 0 && (x.DialogResult = DialogResult.Cancel) == DialogResult.Cancel);
+            Call(lHome, aType == ".csv" ? "btnFilesSave_Click" : "bntFilesExport_Click");
+            Assert.Equal(lFiles, Directory.GetFiles(Device).Length);
+
             string lFile = Path.Combine(Device, "record" + Guid.NewGuid() + aType);
             lLogic.DataHolder.GetField("Part Number").SetItem("value", "PN-777");
             lLogic.DataHolder.GetField("Quantity").SetItem("value", "42");
@@ -252,6 +269,13 @@ namespace Tests
             Assert.True(aType == ".csv" ? lLogic.OpenCSVFile(lFile) : lLogic.OpenFile(lFile));
             Assert.Equal("PN-777", Value(lLogic.DataHolder, "Part Number"));
             Assert.Equal("42", Value(lLogic.DataHolder, "Quantity"));
+            Assert.False(aType == ".csv" ? lLogic.SaveCSVFile(Device, false) : lLogic.SaveFile(Device));
+            if (aType == ".csv")
+            {
+                File.WriteAllText(lFile, File.ReadAllText(lFile).Replace("Quantity", "Count").Replace(",42,", ",43,"));
+                Assert.False(lLogic.OpenCSVFile(lFile));
+                Assert.Equal("42", Value(lLogic.DataHolder, "Quantity"));
+            }
 
             lLogic.SetTemplate(Path.Combine(Device, "Templates/Stock.xml"));
             Assert.False(aType == ".csv" ? lLogic.OpenCSVFile(lFile) : lLogic.OpenFile(lFile));
@@ -407,6 +431,29 @@ namespace Tests
             {
                 Static("mReadBeforeQuery", false);
                 Program.UserConfig.setAppSettingValue("DBPassword", "");
+            }
+        }
+
+        [Fact]
+        public void OnHeadUEPCInTheFirstDatabaseFieldTakesTheTagID()
+        {
+            frmHome lHome = Home();
+            try
+            {
+                Program.AppConfig.setAppSettingValue("rfidtype", "u");
+                Program.Logic.selectRFIDInterface(Path.Combine(Device, "Templates/Part.xml"), false, true);
+                Program.Logic.EPCNumber = "30395DFA8312A4C000000102";
+                lHome.LoadDataHolder(Program.Logic.DataHolder, true);
+                ComboBox lDatabases = Get<ComboBox>(lHome, "cmbDBQueryDatabase"), lField1 = Get<ComboBox>(lHome, "cmbDBQueryField1");
+                lDatabases.SelectedIndex = -1;
+                lDatabases.SelectedItem = "Parts";
+                lField1.SelectedIndex = 1;
+                Assert.Equal(1, lField1.SelectedIndex);
+                Assert.Equal("30395DFA8312A4C000000102", Get<TextBox>(lHome, "txtDBQueryField1").Text);
+            }
+            finally
+            {
+                Home();
             }
         }
 

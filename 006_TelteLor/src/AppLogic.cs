@@ -417,7 +417,7 @@ namespace TelteLor
                 FileInfo info = new FileInfo( aFileName );
                 if (!Directory.Exists(info.DirectoryName))
                     Directory.CreateDirectory(info.DirectoryName);
-                SaveXML( aFileName );
+                success = SaveXML( aFileName );
             }
             catch ( System.Exception e )
             {
@@ -456,7 +456,7 @@ namespace TelteLor
                 FileInfo info = new FileInfo(aFileName);
                 if (!Directory.Exists(info.DirectoryName))
                     Directory.CreateDirectory(info.DirectoryName);
-                SaveCSV(aFileName, aAppend);
+                success = SaveCSV(aFileName, aAppend);
             }
             catch (System.Exception e)
             {
@@ -789,18 +789,19 @@ namespace TelteLor
         /// Writes the current record in the layout ReadXML reads back. The header holds name,
         /// operator, offset, length and the numeric byte order. Then comes one &lt;field&gt; per
         /// item, with each entry as a child element named by its key. A key that is not a valid XML
-        /// name makes the writer throw; this is logged and returns false.
+        /// name makes the writer throw; this is logged, the file is closed and false is returned.
         /// </summary>
         protected bool SaveXML(string aFileName)
         {
             bool success = true;
             DataItem item = null;
             DataHolder holder = DataHolder;
+            XmlTextWriter writer = null;
             try
             {
                 IEnumerator enumerator = holder.Data.GetEnumerator();
                 // A null encoding makes XmlTextWriter write UTF-8 and omit the encoding attribute.
-                XmlTextWriter writer = new XmlTextWriter(aFileName, null);
+                writer = new XmlTextWriter(aFileName, null);
                 writer.Formatting = Formatting.Indented;
 
                 writer.WriteStartDocument();
@@ -845,6 +846,7 @@ namespace TelteLor
             {
                 Logger.append("AppLogic - SaveXML - " + e.Message, Logger.ALL);
                 success = false;
+                if (writer != null) writer.BaseStream.Close();
             }
 
             return success;
@@ -885,7 +887,7 @@ namespace TelteLor
                     } // end foreach
 
                     // loop through each record, adding it to the holder
-                    while (reader.ReadNextRecord())
+                    while (success && reader.ReadNextRecord())
                     {
                         // loop through each field in the record, adding it to the
                         // holder
@@ -957,7 +959,7 @@ namespace TelteLor
                     } // end foreach
 
                     // loop through each record, adding it to the holder
-                    while (reader.ReadNextRecord())
+                    while (success && reader.ReadNextRecord())
                     {
                         // loop through each field in the record, adding it to the
                         // holder
@@ -1011,14 +1013,14 @@ namespace TelteLor
                     item = (DataItem)enumerator.Current;
                     if (headers.Length > 0)
                         headers += ",";
-                    headers += item.GetItemString("Name");
+                    headers += QuoteCSV(item.GetItemString("Name"));
                     if (values.Length > 0)
                         values += ",";
 
                     string str1 = item.GetItemString("Value");
                     if (str1.Length == 0)
                         str1 = "0";
-                    values += str1;
+                    values += QuoteCSV(str1);
                 }
 
                 if ((aAppend && !append) || !aAppend)
@@ -1034,6 +1036,17 @@ namespace TelteLor
 
             return success;
         } // end SaveCSV
+
+        /// <summary>
+        /// A value holding a comma or a quote is enclosed in quotes, its quotes doubled, so it stays
+        /// in its own column; any other value is written as it is.
+        /// </summary>
+        public static string QuoteCSV(string aValue)
+        {
+            if (aValue.IndexOf(',') < 0 && aValue.IndexOf('"') < 0)
+                return aValue;
+            return "\"" + aValue.Replace("\"", "\"\"") + "\"";
+        }
 
         private void clearMatchedFields(ArrayList aDatabase)
         {

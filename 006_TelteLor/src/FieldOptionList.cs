@@ -35,7 +35,7 @@ namespace TelteLor
             bool lSuccess = false;
 
             Repository = aInputFile;
-            ReadCsv(Repository);
+            lSuccess = ReadCsv(Repository);
 
             return lSuccess;
         }
@@ -44,7 +44,8 @@ namespace TelteLor
         {
             bool lSuccess = false;
             // The file is overwritten, not appended. Each option becomes one row under the header.
-            TextWriter tw = new StreamWriter(aOutputFile, false);
+            // UTF-8 with its byte order mark, which the reader detects before its default code page.
+            TextWriter tw = new StreamWriter(aOutputFile, false, Encoding.UTF8);
 
             tw.WriteLine("FieldName, ValueName, Value");
 
@@ -52,12 +53,13 @@ namespace TelteLor
             {
                 foreach (FieldOptionDict D in O.Options)
                 {
-                    tw.WriteLine(O.FieldName + ", " + D.Name + ", " + D.Value);
+                    tw.WriteLine(AppLogic.QuoteCSV(O.FieldName) + ", " + AppLogic.QuoteCSV(D.Name) + ", " + AppLogic.QuoteCSV(D.Value));
                 }
             }
             tw.Close();
             // Repository only moves to the new file once the whole file is written.
             Repository = aOutputFile;
+            lSuccess = true;
 
             return lSuccess;
         }

@@ -360,7 +360,7 @@ namespace TelteLor
             Common.Config config = mRFIDConfig;
             if (aType != null && aType.Length > 0)
             {
-                switch (RFIDHeadType.ToLower())
+                switch (aType.ToLower())
                 {
                     case "m":
                         if (mRFIDConfigM == null)
@@ -387,7 +387,7 @@ namespace TelteLor
 
         public static void SetRFIDConfig(string aType, Common.Config aConfig)
         {
-            switch (RFIDHeadType.ToLower())
+            switch (aType.ToLower())
             {
                 case "m":
                     mRFIDConfigM = aConfig;

@@ -66,6 +66,7 @@ namespace TelteLor
             // dispose it.
             if (mAboutPanel != null)
                 mAboutPanel.Controls.Add(mAboutControl);
+            tmpSplashScreen.Enabled = false;
             this.Close();
         }
 

@@ -348,7 +348,7 @@ namespace TelteLor
             // below.
             byValue -= 0x30;
 
-            if (byValue > 9) bReturn = false;
+            if (byValue > 9 || aValue > '9') bReturn = false;
 
             return bReturn;
         }

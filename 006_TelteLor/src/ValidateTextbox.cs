@@ -359,7 +359,7 @@ namespace TelteLor
             if (aValue == '-') return true;
             if (aValue == '.') return true;
             b = (byte)(b - '0');
-            if (b > 9) good = false;
+            if (b > 9 || aValue > '9') good = false;
             return good;
         }
 

@@ -212,12 +212,14 @@ namespace TelteLor
                     else
                         bConfirmed = true;
                 }
+                frmPassword.Dispose();
             }
 
             if (bConfirmed)
             {
                 frmClearTag frmClearTag = new frmClearTag();
                 frmClearTag.ShowDialog();
+                frmClearTag.Dispose();
             }
         }
 

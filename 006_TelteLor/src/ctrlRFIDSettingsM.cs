@@ -479,12 +479,14 @@ namespace TelteLor
 					else
 						bAccessAllowed = true;
 				}
+				f.Dispose();
 			}
 
 			if (bAccessAllowed)
 			{
 				frmClearTag f = new frmClearTag();
 				f.ShowDialog();
+				f.Dispose();
 			}
 		}
 

@@ -142,6 +142,7 @@ namespace TelteLor
                     catch (Exception exc)
                     {
                         MessageBox.Show("Max Tag Count Error: " + exc.Message);
+                        OK = false;
                     }
                 }
                 if (OK)
@@ -162,6 +163,7 @@ namespace TelteLor
                     catch (Exception exc)
                     {
                         MessageBox.Show("Transmit Power Error: " + exc.Message);
+                        OK = false;
                     }
                 }
                 if (OK)
@@ -181,6 +183,7 @@ namespace TelteLor
                     catch (Exception exc)
                     {
                         MessageBox.Show("RF Mode Table Error:" + exc.Message);
+                        OK = false;
                     }
                 }
                 // Session is stored as the index of the typed text. Text not in the list gives -1,
@@ -193,6 +196,7 @@ namespace TelteLor
                 catch (Exception exc)
                 {
                     MessageBox.Show("Tag Population Error: " + exc.Message);
+                    OK = false;
                 }
                 if (OK)
                 {
@@ -210,6 +214,7 @@ namespace TelteLor
                     catch (Exception exc)
                     {
                         MessageBox.Show("Tag Transit Time Error: " + exc.Message);
+                        OK = false;
                     }
                 }
                 if (OK)

@@ -102,8 +102,8 @@ namespace TelteLor
 
 					Cursor.Current = Cursors.WaitCursor;
 					// This builds aNumBytes NUL characters, e.g. 16 gives sixteen '\0', which are
-					// written from address 0. A negative count throws here; the catch logs it and
-					// returns false, so the dialog stays open.
+					// written from address 0. A negative count throws here; the catch logs it, shows
+					// the failure and returns false, so the dialog stays open.
 					tagData = tagData.PadRight(aNumBytes,'\0');
 
 					if (tagData.Length > 0)
@@ -139,6 +139,8 @@ namespace TelteLor
 				catch(Exception ex)
 				{
 					Common.Logger.append("frmClearTag - ClearTag error: " + ex.Message.ToString(), 0);
+					Cursor.Current = Cursors.Default;
+					MessageBox.Show(Properties.Resources.ClearTagFailed + " " + ex.Message);
 				}
 			}
 

@@ -1053,7 +1053,8 @@ namespace TelteLor
                 mTrigger.RegisterConsumer("Color Camera - Preview");
             }
             catch (Exception) { }
-            mTrigger.Dispose();
+            if (mReadThread != null) mReadThread.StopReading();
+            if (mTrigger != null) mTrigger.Dispose();
             mTrigger = null;
         }
 
@@ -1317,7 +1318,7 @@ namespace TelteLor
                 // Options come from the entry whose FieldName equals the field name. The stored
                 // value is matched against option values and the option's Name is shown; an
                 // unmatched value shows the first option.
-                cb.FieldOptions = Program.FieldOptionList.List.Find(x => x.FieldName == aName);
+                cb.FieldOptions = Program.FieldOptionList.List.Find(x => x.FieldName == aName) ?? new FieldOptions(aName);
                 cb.Item = aItem;
                 int idx = cb.FieldOptions.Options.FindIndex(x => x.Value == aValue);
                 if (idx >= 0)
@@ -1327,7 +1328,7 @@ namespace TelteLor
                 }
                 else
                 {
-                    cb.SelectedIndex = 0;
+                    if (cb.Items.Count > 0) cb.SelectedIndex = 0;
                     cb.Text = (cb.FieldOptions.Options != null && cb.FieldOptions.Options.Count > 0) ? cb.FieldOptions.Options[0].Name : "";
                 }
                 cb.TabIndex = aControlCount;
@@ -1559,26 +1560,26 @@ namespace TelteLor
         /// </summary>
         private void handleReadComplete(string aReadData)
         {
-            Program.PlaySuccess();
             if (this.InvokeRequired)
             {
                 this.BeginInvoke(new ReadThread.ReadCompleteDelegate(handleReadComplete), new object[] { aReadData });
             }
             else
             {
+                Program.PlaySuccess();
                 setOperationStatusColor(System.Drawing.Color.Green);
                 ShowDataFromDevice(aReadData, true);
             }
         }
         private void handleReadError(int aErr, string aErrMessage)
         {
-            Program.PlayFail();
             if (this.InvokeRequired)
             {
                 this.BeginInvoke(new ReadThread.ReadErrorDelegate(handleReadError), new object[] { aErr, aErrMessage });
             }
             else
             {
+                Program.PlayFail();
                 // Read errors only turn the status red; no message is shown.
                 setOperationStatusColor(System.Drawing.Color.Red);
             }
@@ -1782,6 +1783,7 @@ namespace TelteLor
                         MessageBoxIcon.Warning,
                         MessageBoxDefaultButton.Button1);
                 }
+                dlg.Dispose();
             }
             else
             {
@@ -1902,6 +1904,9 @@ namespace TelteLor
                 catch (Exception ex)
                 {
                     Logger.append("frmHome - btnWriteData_Click - " + ex.Message, 0);
+                    setOperationStatusColor(System.Drawing.Color.Red);
+                    Cursor.Current = Cursors.Default;
+                    MessageBox.Show(Properties.Resources.WriteDataFailed + ": " + ex.Message);
                 }
             }
         }
@@ -1977,8 +1982,9 @@ namespace TelteLor
             int i = aCombo.SelectedIndex - 1;
             string val = (string)aCombo.SelectedItem;
             // Copies the current tag's value for the chosen field into the search box, with the
-            // caret at the end. The blank entry copies nothing.
-            if (val != null && val.Length > 0 && i >= 0 && i < currentHolder.Data.Count)
+            // caret at the end. The blank entry copies nothing, and EPC# keeps the tag ID it was
+            // given, since no field of the record holds it.
+            if (val != null && val.Length > 0 && val != EPCLabel && i >= 0 && i < currentHolder.Data.Count)
             {
                 DataItem item = currentHolder.GetField(val);
                 aData.Text = item.GetItemString("value");
@@ -2158,7 +2164,7 @@ namespace TelteLor
                 catch (Exception ex)
                 {
                     tmrReadTimer.Enabled = false;
-                    setOperationStatusColor(System.Drawing.Color.Gray);
+                    picPQueryStatus.BackColor = System.Drawing.Color.Gray;
                     Common.Logger.append("frmHome - btnReadData_Click - " + ex.Message, Logger.ALL);
                 }
                 finally
@@ -2401,7 +2407,7 @@ namespace TelteLor
                 catch (Exception ex)
                 {
                     tmrReadTimer.Enabled = false;
-                    setOperationStatusColor(System.Drawing.Color.Gray);
+                    picDBQueryResult.BackColor = System.Drawing.Color.Gray;
                     Common.Logger.append("dbQueryRead - " + ex.Message, Logger.ALL);
                 }
                 finally
@@ -2542,6 +2548,7 @@ namespace TelteLor
                 {
                     performSearch = false;
                 }
+                dlg.Dispose();
             }
             if (performSearch)
             {
@@ -2603,7 +2610,6 @@ namespace TelteLor
                 txtDBQueryField1.FormatLength = 12;
                 txtDBQueryField1.Signed = false;
                 cmbDBQueryField2.SelectedIndex = 0;
-                clearDBQuery();
             }
             enableDBControls();
             QueryFieldSelected(cmbDBQueryField1, txtDBQueryField1);
@@ -2627,7 +2633,6 @@ namespace TelteLor
                 txtDBQueryField2.FormatLength = 12;
                 txtDBQueryField2.Signed = false;
                 cmbDBQueryField3.SelectedIndex = 0;
-                clearDBQuery();
             }
             enableDBControls();
             QueryFieldSelected(cmbDBQueryField2, txtDBQueryField2);
@@ -2729,13 +2734,13 @@ namespace TelteLor
 
         private string prepareToSave(string aType)
         {
-            string filename = saveDefaultName(aType);
-            FileInfo deffile = new FileInfo(filename);
+            string filename = string.Empty;
+            FileInfo deffile = new FileInfo(saveDefaultName(aType));
             saveFileDialog1.InitialDirectory = deffile.DirectoryName;
             saveFileDialog1.FileName = deffile.Name;
             saveFileDialog1.Filter = aType == "XML" ? Properties.Resources.XMLFiles + " (.xml)|*.xml" : Properties.Resources.CSVFiles + " (.csv)|*.csv";
-            // A cancelled dialog or a declined overwrite still returns the default timestamped
-            // name, so callers always get a non-empty name.
+            // The dialog offers the default timestamped name. A cancelled dialog or a declined
+            // overwrite returns empty, which callers treat as nothing to save.
             if (saveFileDialog1.ShowDialog() == DialogResult.OK)
             {
                 string newFileName = saveFileDialog1.FileName;

@@ -134,22 +134,26 @@ namespace TelteLor
 
         private void handleReadComplete(string aReadData)
         {
-            Program.PlaySuccess();
             if (this.InvokeRequired)
             {
                 this.BeginInvoke(new ReadThread.ReadCompleteDelegate(handleReadComplete), new object[] { aReadData });
             }
             else
             {
+                Program.PlaySuccess();
                 ShowDataFromDevice(aReadData, true);
             }
         }
         private void handleReadError(int aErr, string aErrMessage)
         {
-            Program.PlayFail();
             if (this.InvokeRequired)
             {
                 this.BeginInvoke(new ReadThread.ReadErrorDelegate(handleReadError), new object[] { aErr, aErrMessage });
+            }
+            else
+            {
+                Program.PlayFail();
+                MessageBox.Show(TelteLor.Properties.Resources.ReadError + " " + aErrMessage);
             }
         }
 
