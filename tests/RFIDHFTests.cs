@@ -58,18 +58,21 @@ namespace Tests
         [Theory]
         [InlineData("c")]
         [InlineData("m")]
-        public void ReadWithoutCarrierGivesNoDCPresent(string aType)
+        public void ReadWithoutCarrierGivesNoDCPresentUntilOneIsThere(string aType)
         {
             Environment.SetEnvironmentVariable("BIS_TAG_FILE", Path.Combine(Path.GetTempPath(), "none" + Guid.NewGuid()));
             RFIDInterface lHead = Head(aType);
             Assert.Equal("", lHead.Read(0, 16));
             Assert.Equal(RFID.Properties.Resources.NoDCPresent, lHead.GetErrorString());
+            string lTag = Carrier();
+            Assert.Equal(lTag.Substring(0, 16), lHead.Read(0, 16));
+            Assert.NotEqual(RFID.Properties.Resources.NoDCPresent, lHead.GetErrorString());
         }
 
         [Theory]
         [InlineData("c")]
         [InlineData("m")]
-        public void ContinuousReadReportsFullReadsUntilStopped(string aType)
+        public void ContinuousReadReportsFullReadsUntilStoppedOrFailed(string aType)
         {
             string lTag = Carrier();
             ReadThread lThread = Head(aType).ReadContinuous(16, 8, 0);
@@ -87,6 +90,31 @@ namespace Tests
             // Unstopped, the worker would read again 1250 ms after the first report.
             Thread.Sleep(2000);
             Assert.Equal(new[] { lTag.Substring(16, 8) }, lReads);
+
+            // A carrier the reader cannot make sense of makes the poll throw: the read ends with
+            // an error.
+            File.WriteAllText(Environment.GetEnvironmentVariable("BIS_TAG_FILE"), "ZZ");
+            lThread = Head(aType).ReadContinuous(16, 8, 0);
+            ManualResetEvent lError = new ManualResetEvent(false);
+            lThread.ReadErrorEvent += delegate(int aCode, string aMessage) { lError.Set(); };
+            Assert.True(lThread.StartReading());
+            Assert.True(lError.WaitOne(5000));
+        }
+
+        [Fact]
+        public void LoadSettingsTakesTheSettingsFile()
+        {
+            File.WriteAllText("settings.xml", "<appSettings><add key=\"codetagtype\" value=\"_11_32\" /></appSettings>");
+            try
+            {
+                RFIDInterfaceC lHead = (RFIDInterfaceC)Head("c");
+                Assert.True(lHead.LoadSettings());
+                Assert.Equal("_11_32", lHead.GetSettings().getAppSettingValue("codetagtype"));
+            }
+            finally
+            {
+                File.Delete("settings.xml");
+            }
         }
 
         [Fact]

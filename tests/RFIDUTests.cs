@@ -68,33 +68,58 @@ namespace Tests
         {
             ReadThreadU lThread = (ReadThreadU)mRFID.ReadContinuous(0, 16, 2);
             string lReport = null;
+            bool lComplete = false;
             ManualResetEvent lTwice = new ManualResetEvent(false), lDone = new ManualResetEvent(false);
             lThread.ReadDataProgressEvent += aHolder => { if (aHolder[0].Count == 2) { lReport = string.Join(" ", aHolder.Select(h => h.TagID.Substring(20) + "x" + h.Count)); lTwice.Set(); } };
-            lThread.ReadUHFDataCompleteEvent += aComplete => lDone.Set();
+            lThread.ReadUHFDataCompleteEvent += aComplete => { lComplete = aComplete; lDone.Set(); };
             Assert.True(lThread.StartReading());
             Assert.True(lTwice.WaitOne(10000));
             lThread.StopReading();
             Assert.True(lDone.WaitOne(10000));
             Assert.Equal("0101x2 0102x2 0103x2", lReport);
+            Assert.True(lComplete);
             Assert.Null(mRFID.Reader);
+
+            // The connection drops mid-scan: the scan completes as failed.
+            lThread = (ReadThreadU)mRFID.ReadContinuous(0, 16, 2);
+            ManualResetEvent lSeen = new ManualResetEvent(false);
+            lDone.Reset();
+            lThread.ReadDataProgressEvent += aHolder => lSeen.Set();
+            lThread.ReadUHFDataCompleteEvent += aComplete => { lComplete = aComplete; lDone.Set(); };
+            Assert.True(lThread.StartReading());
+            Assert.True(lSeen.WaitOne(10000));
+            mRFID.CloseReader();
+            Assert.True(lDone.WaitOne(10000));
+            Assert.False(lComplete);
         }
 
         [Fact]
-        public void ConfigIsSavedToTheReaderAndReadBack()
+        public void ConfigIsSavedToTheReaderAndReadBackAndReportsCleared()
         {
-            RFIDUConfig lConfig = new RFIDUConfig { MaxSizeMemoryBank = 32, Session = 2, TagPopulation = 30, RFModeTable = 3, RadioPower = false };
+            RFIDUConfig lConfig = new RFIDUConfig { MaxSizeMemoryBank = 32, Session = 2, TagPopulation = 30, RFModeTable = 3, HopTableIndex = 2, RadioPower = false };
             mRFID.Config = lConfig;
             mRFID.SaveConfig();
             try
             {
+                // Built from settings, the head reads the reader's config and writes it back.
+                new RFIDInterfaceU(new Config());
                 RFIDUConfig lRead = new RFIDInterfaceU(new Config(), true).Config;
-                Assert.Equal(new object[] { 32, 2, 30, 3, false }, new object[] { lRead.MaxSizeMemoryBank, lRead.Session, lRead.TagPopulation, lRead.RFModeTable, lRead.RadioPower });
+                Assert.Equal(new object[] { 32, 2, 30, 3, 2, false }, new object[] { lRead.MaxSizeMemoryBank, lRead.Session, lRead.TagPopulation, lRead.RFModeTable, lRead.HopTableIndex, lRead.RadioPower });
             }
             finally
             {
                 // The reader keeps its settings: the other tests read with the radio on.
                 mRFID.ResetToFactory();
             }
+
+            // Clear reports, after other operations closed the reader, ends a running inventory.
+            mRFID.Initialize();
+            mRFID.StartScanTags();
+            mRFID.CloseReader();
+            mRFID.ClearReports();
+            mRFID.Initialize();
+            Assert.Empty(mRFID.Reader.Actions.GetReadTags(10));
+            mRFID.CloseReader();
         }
     }
 }

@@ -49,7 +49,8 @@ namespace RFID
 		/// <summary>
 		/// Called repeatedly by the ReadThread worker, every 250 ms, or 1250 ms after a reported
 		/// read. A read is reported only when the returned string is exactly aLength characters
-		/// long. A null result or an exception ends the worker, which then calls CloseReader.
+		/// long. A null result or an exception ends the worker, which raises ReadErrorEvent and
+		/// then calls CloseReader.
 		/// </summary>
 		string ReadNext(uint aOffset, uint aLength);
 

@@ -94,9 +94,20 @@ namespace RFID
 					Thread.Sleep(250);
 				}
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
-				;
+				// A failed poll ends the reading. Subscribers get -1, as there is no reader code, and
+				// the exception's message.
+				if (ReadErrorEvent != null)
+				{
+					try
+					{
+						ReadErrorEvent(-1, ex.Message);
+					}
+					catch (Exception)
+					{
+					}
+				}
 			}
 			finally
 			{

@@ -9,10 +9,10 @@ namespace Barcode
     public class BarcodeInterface : RFIDInterface
     {
         /// <summary>
-        /// Static, so every instance of this class shares one scanner, and ScannerInit creates it
+        /// Each instance has its own scanner with its own handlers, and ScannerInit creates it
         /// only once.
         /// </summary>
-        private static Barcode2 mScanner = null;
+        private Barcode2 mScanner = null;
 
         private static Symbol.Barcode2.Config mConfig = null;
         public delegate void BarcodeRead(System.String[] aBarcodes);
@@ -99,6 +99,7 @@ namespace Barcode
                 // Clearing the field lets a later ScannerInit create a new scanner.
                 mScanner = null;
             }
+            mInitialized = false;
 
             // Reader specific - emergency close...
             if (mScanner != null)
@@ -111,7 +112,7 @@ namespace Barcode
             bool ret = false;
            
             // Any exception while creating the scanner is swallowed, so the caller sees only
-            // false.
+            // false. A scanner left half set up is released, so a later call starts afresh.
             try
             {
                 ScannerInit();
@@ -119,7 +120,7 @@ namespace Barcode
             }
             catch (Exception)
             {
-
+                ScannerDestroy();
             }
 
             return ret;

@@ -131,8 +131,11 @@ namespace Imager
             catch (Exception eInit)
             {
                 Common.Logger.append("ImagerInterface - initialize failure - " + eInit.Message, Common.Logger.ALL);
-                // A failed open leaves mImager null, so the trigger handlers and CloseReader do
-                // nothing and Initialize returns false.
+                // A device opened before the failure is released. A failed open leaves mImager
+                // null, so the trigger handlers and CloseReader do nothing and Initialize returns
+                // false.
+                if (mImager != null)
+                    mImager.Dispose();
                 mImager = null;
             }
 
@@ -220,8 +223,15 @@ namespace Imager
             {
                 try
                 {
-                    mImager.ScanCancel();
-                    mImager.Dispose();
+                    // A device that fails to cancel or close still lets the trigger go below.
+                    try
+                    {
+                        mImager.ScanCancel();
+                        mImager.Dispose();
+                    }
+                    catch (Exception)
+                    {
+                    }
                     // Cleared right after Dispose so the trigger handlers, which check for null,
                     // stop using the disposed object.
                     mImager = null;

@@ -65,8 +65,8 @@ namespace RFID
                 mConnection = new ConnectionHandle();
                 // Every method in this class uses USB port 1.
                 int iError = BISCReader.Instance.OpenUSBPort(1u, ref mConnection);
-                mErrorString = ConvertErrorCode(iError);
-                mErrorString = "";
+                bRetVal = iError == (int)ErrorCodes.ComPortOpen;
+                mErrorString = bRetVal ? "" : ConvertErrorCode(iError);
             }
             catch (Exception ex)
             {
@@ -169,14 +169,14 @@ namespace RFID
                 {
                     iErrorNo = BISCReader.Instance.OpenReader(ref mConnection, aUseCRCCheck, aType);
                     i = 0;
-                    // Each retry resets the reader and reopens it with the CRC check off, whatever
-                    // aUseCRCCheck was. As with the port, there are at most 10 retries, and
-                    // iErrorNo keeps the last open result.
+                    // Each retry resets the reader and reopens it with the same CRC check. As with
+                    // the port, there are at most 10 retries, and iErrorNo keeps the last open
+                    // result.
                     while ((iErrorNo != (int)ErrorCodes.ReaderOpened) && (i < 10))
                     {
                         iErrorNo = BISCReader.Instance.ResetReader(mConnection);
                         i++;
-                        iErrorNo = BISCReader.Instance.OpenReader(ref mConnection, false, aType);
+                        iErrorNo = BISCReader.Instance.OpenReader(ref mConnection, aUseCRCCheck, aType);
                     }
 
                     if (iErrorNo == (int)ErrorCodes.ReaderOpened)
@@ -247,6 +247,7 @@ namespace RFID
             catch (Exception ex)
             {
                 Logger.append("RFIDInterface - Read - " + ex.Message.ToString(), Logger.ALL);
+                this.mErrorString = "Error: " + ex.Message;
                 strRetVal = "";
             }
             finally
@@ -265,7 +266,7 @@ namespace RFID
             {
                 // Unlike Read and Write, this leaves the port and reader open so ReadNext can
                 // reuse mConnection. The caller must end the sequence with CloseReader. Returns
-                // null if any step throws.
+                // null, with the port closed again, if any step throws.
                 this.mConnection = new ConnectionHandle();
                 int iError = BISCReader.Instance.OpenUSBPort(1u, ref mConnection);
 
@@ -278,6 +279,9 @@ namespace RFID
             }
             catch (Exception ex)
             {
+                Logger.append("RFIDInterface - ReadContinuous - " + ex.Message.ToString(), Logger.ALL);
+                this.mErrorString = "Error: " + ex.Message;
+                CloseReader();
             }
             return retValue;
         }
@@ -355,12 +359,13 @@ namespace RFID
                 int iLastError = BISCReader.Instance.GetLastError();
                 // Success is true only when GetLastError is NoError, whatever WriteData returned.
                 bRetVal = (iLastError == (int)ErrorCodes.NoError);
-                string error = ConvertErrorCode(iLastError);
+                this.mErrorString = ConvertErrorCode(iLastError);
 
             }
             catch (Exception ex)
             {
                 Logger.append("RFIDInterface - Write - " + ex.Message.ToString(), Logger.ALL);
+                this.mErrorString = "Error: " + ex.Message;
                 bRetVal = false;
             }
             finally
@@ -464,10 +469,12 @@ namespace RFID
             {
                 Config iniFile = new Config();
                 iniFile.LoadConfigurationFile(sFile);
+                Settings = iniFile;
             }
             catch (Exception ex)
             {
                 Logger.append("RFIDInterface - LoadSettings - " + ex.Message.ToString(), Logger.ALL);
+                retVal = false;
             }
             return retVal;
         }

@@ -205,14 +205,13 @@ namespace RFID
         /// <returns>Success of operation</returns>
         public bool ResetReader()
         {
-            int err = 0;
-            string mensaje;
-            // With no reader object, nothing is sent and err stays 0.
+            int err = (int)ErrorCodes.ReaderNotExist;
+            // With no reader object, nothing is sent and the reader is reported missing.
             if (mReader != null) err = mReader.ResetReader(mConnection);
 
-            mensaje = string.Empty;
-            if (err != 0) mensaje = ConvertErrorCode(err);
-            return true;
+            mErrorString = string.Empty;
+            if (err != 0) mErrorString = ConvertErrorCode(err);
+            return err == 0;
         }
 
         /// <summary>
@@ -270,6 +269,8 @@ namespace RFID
         {
             string ret = "";
 
+            mErrorString = "";
+
             uint newCodeTag = ConvertCodeTag(aCodeTagType);
 
             try
@@ -304,13 +305,13 @@ namespace RFID
                     count = 0;
 
                     // 57 is the "reader opened" code. Like the port, the reader gets up to 10 more
-                    // attempts, each preceded by ReLoadUSB and CloseReader.
+                    // attempts with the same CRC check, each preceded by ReLoadUSB and CloseReader.
                     while (reader != 57 && count < 10)
                     {
                         mReader.ReLoadUSB(mConnection);
                         reader = mReader.CloseReader(ref mConnection);
                         count++;
-                        reader = mReader.OpenReader(ref mConnection, false, newCodeTag);
+                        reader = mReader.OpenReader(ref mConnection, aUseCRCCheck, newCodeTag);
                     }
 
                     //Success
@@ -380,8 +381,11 @@ namespace RFID
                     reader.Length = (int)aLength;
                     ret = reader;
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    Logger.append("RFIDInterface - ReadContinuous - " + ex.Message, Logger.ALL);
+                    mErrorString = "Error: " + ex.Message;
+                    CloseReader();
                 }
             }
 

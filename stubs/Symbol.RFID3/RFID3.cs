@@ -143,6 +143,7 @@ namespace Symbol.RFID3
             public void SetRFMode(RFMode aMode) { mRFMode = aMode; }
             public SingulationControl GetSingulationControl() { return mSingulation; }
             public void SetSingulationControl(SingulationControl aControl) { mSingulation = aControl; }
+            public Config GetConfig() { return mConfig; }
             public void SetConfig(Config aConfig) { mConfig = aConfig; }
         }
 
@@ -379,6 +380,7 @@ namespace Symbol.RFID3
 
         public TagAccess TagAccess { get; private set; }
         public Inventory Inventory { get; private set; }
+        internal bool Connected { get; set; }
 
         /// <summary>
         /// While an inventory runs, each call answers every tag in the field once, with its EPC bank.
@@ -391,10 +393,12 @@ namespace Symbol.RFID3
         }
 
         /// <summary>
-        /// Drops the reported tags: the inventory ends.
+        /// Drops the reported tags: the inventory ends. Needs a connected reader.
         /// </summary>
         public void PurgeTags()
         {
+            if (!Connected)
+                throw new InvalidUsageException("Reader not connected", "PurgeTags");
             Inventory.sRunning = false;
         }
     }
@@ -416,8 +420,8 @@ namespace Symbol.RFID3
         public ReaderCapabilities ReaderCapabilities { get; private set; }
         public VersionInfo VersionInfo { get; private set; }
 
-        // The reader is this machine: there is no connection to open or close.
-        public void Connect() { }
-        public void Disconnect() { }
+        // The reader is this machine: there is no connection to open or close, only its state.
+        public void Connect() { Actions.Connected = true; }
+        public void Disconnect() { Actions.Connected = false; }
     }
 }

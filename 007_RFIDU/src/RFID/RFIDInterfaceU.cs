@@ -174,11 +174,11 @@ namespace RFID
                         if (this.Reader.Config.Antennas.Length > 0)
                         {
                             // Settings are read from Antennas[1], the same entry SaveConfig writes
-                            // to. HopTableIndex and RFModeTable both come from the RF mode table
-                            // index.
+                            // to. HopTableIndex is the antenna's transmit frequency index, and
+                            // RFModeTable the RF mode table index.
                             Symbol.RFID3.Antennas.AntennaProperties antennaProperties = this.Reader.Config.Antennas[1];
                             mConfig.AntennaID = (int)antennaProperties.Index;
-                            mConfig.HopTableIndex = (int)antennaProperties.GetRFMode().TableIndex;
+                            mConfig.HopTableIndex = (int)antennaProperties.GetConfig().TransmitFrequencyIndex;
                             mConfig.RFModeTable = (int)antennaProperties.GetRFMode().TableIndex;
 
                             Symbol.RFID3.Antennas.SingulationControl sc = antennaProperties.GetSingulationControl();
@@ -315,17 +315,17 @@ namespace RFID
         }
 
         /// <summary>
-        /// Purges tags buffered in the reader. A reader created here, unlike one from Initialize,
-        /// is not connected first.
+        /// Purges tags buffered in the reader, on a fresh connection that is closed afterwards.
         /// </summary>
         public void ClearReports()
         {
             try
             {
-                if (this.mReader == null)
-                    mReader = new RFIDReader("127.0.0.1", 0, 0);
-
-                mReader.Actions.PurgeTags();
+                if (this.Initialize())
+                {
+                    mReader.Actions.PurgeTags();
+                    CloseReader();
+                }
             }
             catch (Exception e)
             {

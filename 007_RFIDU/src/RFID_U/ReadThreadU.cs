@@ -10,7 +10,8 @@ namespace RFID_U
 {
     /// <summary>
     /// Continuous inventory. It polls buffered tags every 500 ms, counts sightings per tag ID,
-    /// reports the whole list after each poll, and signals completion when the loop ends.
+    /// reports the whole list after each poll, and signals completion when the loop ends, with
+    /// false when a poll failed.
     /// </summary>
     public class ReadThreadU : RFID.ReadThread
     {
@@ -118,6 +119,7 @@ namespace RFID_U
         /// </summary>
         protected override void continuousRead()
         {
+            bool lComplete = true;
             try
             {
                 int noscans = 0;
@@ -179,12 +181,12 @@ namespace RFID_U
             }
             catch (Exception)
             {
-                // ignore
+                // A failed poll ends the scan, and completion reports it as not complete.
+                lComplete = false;
             }
             finally
             {
-                // Inventory is stopped even when polling throws; the exception itself is
-                // swallowed.
+                // Inventory is stopped even when polling throws.
                 Reader.StopScanTags();
             }
 
@@ -197,7 +199,7 @@ namespace RFID_U
 
             if (myReadDataCompleteCallback != null)
             {
-                myReadDataCompleteCallback(true);
+                myReadDataCompleteCallback(lComplete);
             }
         }
 
