@@ -1,5 +1,5 @@
 // Stand-in for the handheld's scanner library Symbol.Barcode2 (and Symbol.Imaging2.ImageData),
-// with only what Barcode and 004_Imager call. It plays the scanner: each line written to the
+// with only what Barcode and Imager call. It plays the scanner: each line written to the
 // FIFO named by the environment variable BARCODE_FIFO (made when missing) is one decoded barcode
 // and reaches OnScan of every scanner that is scanning, as one successful ScanData. A scanner
 // scans from Enable or Scan (or, in HARD trigger mode, from its creation) until ScanCancel or
