@@ -5,11 +5,11 @@
 set -e
 cd "$(dirname "$0")"
 root=$(pwd)
-bin="$root/006_TelteLor/bin/Debug/net48"
+bin="$root/TelteLor/bin/Debug/net48"
 if [ ! -f "$bin/TelteLor.exe" ] || [ -n "$(find 00* stubs -newer "$bin/TelteLor.exe" -type f -not -path '*/bin/*' -not -path '*/obj/*' | head -n 1)" ]; then
   dotnet build TelteLor.sln -nologo -v q
 fi
-[ -d "/Flash Disk/TelteLor" ] || { mkdir -p "/Flash Disk"; cp -r 006_TelteLor/FlashDisk/TelteLor "/Flash Disk/"; }
+[ -d "/Flash Disk/TelteLor" ] || { mkdir -p "/Flash Disk"; cp -r TelteLor/FlashDisk/TelteLor "/Flash Disk/"; }
 
 run="${TELTELOR_RUN:-/tmp/teltelor}"
 mkdir -p "$run/triggers"

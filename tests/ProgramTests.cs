@@ -37,9 +37,9 @@ namespace Tests
         {
             if (!Directory.Exists(Device))
             {
-                foreach (string lFile in Directory.GetFiles(Path.Combine(Root, "006_TelteLor/FlashDisk/TelteLor"), "*", SearchOption.AllDirectories))
+                foreach (string lFile in Directory.GetFiles(Path.Combine(Root, "TelteLor/FlashDisk/TelteLor"), "*", SearchOption.AllDirectories))
                 {
-                    string lCopy = Device + lFile.Substring(Path.Combine(Root, "006_TelteLor/FlashDisk/TelteLor").Length);
+                    string lCopy = Device + lFile.Substring(Path.Combine(Root, "TelteLor/FlashDisk/TelteLor").Length);
                     Directory.CreateDirectory(Path.GetDirectoryName(lCopy));
                     File.Copy(lFile, lCopy);
                 }
