@@ -10,7 +10,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The UHF head (007_RFIDU) on the stand-in reader, with a fresh copy of the sample tags.
+    /// The UHF head (RFIDU) on the stand-in reader, with a fresh copy of the sample tags.
     /// </summary>
     public class RFIDUTests : IDisposable
     {
