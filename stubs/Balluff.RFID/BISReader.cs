@@ -1,4 +1,4 @@
-// Stand-in for the HF reader library Balluff.RFID that heads C (RFIDC) and M (008_RFID) drive,
+// Stand-in for the HF reader library Balluff.RFID that heads C (RFIDC) and M (RFIDM) drive,
 // written from those callers. It plays the reader and the data carrier (tag) in front of its head:
 // the carrier's memory is the text file of hex bytes named by the environment variable
 // BIS_TAG_FILE; no such file means no carrier. Both readers answer the same ErrorCodes.
