@@ -6,7 +6,7 @@ set -e
 cd "$(dirname "$0")"
 root=$(pwd)
 bin="$root/TelteLor/bin/Debug/net48"
-if [ ! -f "$bin/TelteLor.exe" ] || [ -n "$(find 00* stubs -newer "$bin/TelteLor.exe" -type f -not -path '*/bin/*' -not -path '*/obj/*' | head -n 1)" ]; then
+if [ ! -f "$bin/TelteLor.exe" ] || [ -n "$(find Common RFID RFIDC RFIDM RFIDU Barcode Imager TelteLor stubs -newer "$bin/TelteLor.exe" -type f -not -path '*/bin/*' -not -path '*/obj/*' | head -n 1)" ]; then
   dotnet build TelteLor.sln -nologo -v q
 fi
 [ -d "/Flash Disk/TelteLor" ] || { mkdir -p "/Flash Disk"; cp -r TelteLor/FlashDisk/TelteLor "/Flash Disk/"; }
