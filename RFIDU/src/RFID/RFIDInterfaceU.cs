@@ -684,19 +684,19 @@ namespace RFID
                     byte[] UHFWrBuffer = new byte[actSz];
 
                     {
-                        int i1 = 0;
+                        int clearIndex = 0;
                         foreach (byte temp in UHFWrBuffer)
                         {
-                            UHFWrBuffer[i1] = 0;
-                            i1++;
+                            UHFWrBuffer[clearIndex] = 0;
+                            clearIndex++;
                         }
                     }
 
-                    int i2 = 0;
+                    int charIndex = 0;
                     foreach (char temp in strBuffer)
                     {
-                        UHFWrBuffer[i2] = (byte)temp;
-                        i2++;
+                        UHFWrBuffer[charIndex] = (byte)temp;
+                        charIndex++;
                     }
 
                     writeAccessParams.WriteData = UHFWrBuffer;
