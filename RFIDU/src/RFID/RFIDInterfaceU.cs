@@ -304,8 +304,7 @@ namespace RFID
 
                 if (this.Initialize())
                 {
-                    Symbol.RFID3.ReaderCapabilities readerCapabilities = this.Reader.ReaderCapabilities;
-                    rsVal = readerCapabilities.IsTagInventoryStateAwareSingulationSupported;
+                    rsVal = this.Reader.ReaderCapabilities.IsTagInventoryStateAwareSingulationSupported;
 
                     CloseReader();
                 }
@@ -590,8 +589,7 @@ namespace RFID
             {
                 try
                 {
-                    ReadThread aReadThreadU = new RFID_U.ReadThreadU(this, this.Settings, aBank);
-                    rsVal = aReadThreadU;
+                    rsVal = new RFID_U.ReadThreadU(this, this.Settings, aBank);
                 }
                 catch (Exception)
                 {
