@@ -92,7 +92,7 @@ namespace TelteLor
                         while (csv.ReadNextRecord())
                         {
                             string lField = String.Empty, lName, lValue;
-                            FieldOptions lLate;
+                            FieldOptions lOptions;
 
                                 lName = String.Empty;
                                 lValue = String.Empty;
@@ -108,19 +108,19 @@ namespace TelteLor
                                     // first appear.
                                     if (lField != null && lField.Trim().Length > 0)
                                     {
-                                        lLate = null;
+                                        lOptions = null;
                                         int lIndex = List.FindIndex(delegate(FieldOptions t) { return t.FieldName == lField; });
                                         if (lIndex < 0)
                                         {
-                                            lLate = new FieldOptions(lField);
-                                            List.Add(lLate);
+                                            lOptions = new FieldOptions(lField);
+                                            List.Add(lOptions);
                                         }
                                         else
-                                            lLate = List[lIndex];
+                                            lOptions = List[lIndex];
 
-                                        if (lLate != null)
+                                        if (lOptions != null)
                                         {
-                                            lLate.Options.Add(new FieldOptionDict(lName, lValue));
+                                            lOptions.Options.Add(new FieldOptionDict(lName, lValue));
                                         }
                                     }
                                 }

@@ -192,9 +192,9 @@ namespace TelteLor
 
                     mBarcodeConfig = new Common.Config(AppPath + @"\BarcodeSettings.xml");
 
-                    string mLastTemplate = mAppConfig.getAppSettingValue("LastTemplate");
-                    if (File.Exists(mLastTemplate))
-                        CurrentTemplate = mLastTemplate;
+                    string lastTemplate = mAppConfig.getAppSettingValue("LastTemplate");
+                    if (File.Exists(lastTemplate))
+                        CurrentTemplate = lastTemplate;
                     mLogic = new AppLogic(CurrentTemplate);
 
                     mHomeForm = new frmHome(mLogic);

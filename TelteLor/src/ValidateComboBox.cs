@@ -88,8 +88,8 @@ namespace TelteLor
 
         protected override void OnLostFocus(EventArgs e)
         {
-            bool vaild = true;
-            string fail = String.Empty;
+            bool valid = true;
+            string msg = String.Empty;
             base.OnLostFocus(e);
             string data = String.Empty;
             // The value checked comes from FieldOptions by index, not from Text.
@@ -109,8 +109,8 @@ namespace TelteLor
                 // For text-like formats, FormatLength is a character count.
                 if (data.Length > mLength)
                 {
-                    vaild = false;
-                    fail = Resources.ValidateTextTooLong + " " + mLength.ToString();
+                    valid = false;
+                    msg = Resources.ValidateTextTooLong + " " + mLength.ToString();
                 }
             }
             else if (format == "binary")
@@ -118,17 +118,17 @@ namespace TelteLor
                 // Binary entries hold at most 8 digits of 0 or 1.
                 if (data.Length > 8)
                 {
-                    vaild = false;
-                    fail = Resources.ValidateBinaryTooLong;
+                    valid = false;
+                    msg = Resources.ValidateBinaryTooLong;
                 }
-                if (vaild)
+                if (valid)
                 {
                     foreach (char c in data)
                     {
                         if (c < '0' || c > '1')
                         {
-                            vaild = false;
-                            fail = Resources.ValidateBinaryBadCharacters;
+                            valid = false;
+                            msg = Resources.ValidateBinaryBadCharacters;
                         }
                     }
                 }
@@ -141,10 +141,10 @@ namespace TelteLor
                 // Two hex digits per byte.
                 if (check.Length > mLength * 2)
                 {
-                    vaild = false;
-                    fail = Resources.ValidateHexTooLong + " " + mLength.ToString();
+                    valid = false;
+                    msg = Resources.ValidateHexTooLong + " " + mLength.ToString();
                 }
-                if (vaild)
+                if (valid)
                 {
                     foreach (char c in check)
                     {
@@ -152,8 +152,8 @@ namespace TelteLor
                         {
                             continue;
                         }
-                        vaild = false;
-                        fail = Resources.ValidateHexBadCharacters;
+                        valid = false;
+                        msg = Resources.ValidateHexBadCharacters;
                     }
                 }
             }
@@ -164,21 +164,21 @@ namespace TelteLor
                     uint value = Convert.ToUInt32(data);
                     if (value < 0)
                     {
-                        vaild = false;
-                        fail = Resources.ValidateGreaterThan + " " + 0;
+                        valid = false;
+                        msg = Resources.ValidateGreaterThan + " " + 0;
                     }
                     else if (value > 255)
                     {
-                        vaild = false;
-                        fail = Resources.ValidateLessThan + " " + 255;
+                        valid = false;
+                        msg = Resources.ValidateLessThan + " " + 255;
                     }
                 }
                 catch (Exception)
                 {
-                    vaild = false;
+                    valid = false;
                     // Convert.ToUInt32 throws on negative input; only then is a reason given,
                     // otherwise the reason text stays empty.
-                    if (data.Contains("-")) fail = Resources.ValidateNotNegative;
+                    if (data.Contains("-")) msg = Resources.ValidateNotNegative;
                 }
             }
             else if (format == "long" || format == "int")
@@ -221,33 +221,33 @@ namespace TelteLor
                     {
                         if (value > max)
                         {
-                            vaild = false;
-                            fail = Resources.ValidateLessThan + " " + max.ToString();
+                            valid = false;
+                            msg = Resources.ValidateLessThan + " " + max.ToString();
                         }
                         else if (value < min)
                         {
-                            vaild = false;
-                            fail = Resources.ValidateGreaterThan + " " + min.ToString();
+                            valid = false;
+                            msg = Resources.ValidateGreaterThan + " " + min.ToString();
                         }
                     }
                     else
                     {
                         if (value > maxU)
                         {
-                            vaild = false;
-                            fail = Resources.ValidateLessThan + " " + maxU.ToString();
+                            valid = false;
+                            msg = Resources.ValidateLessThan + " " + maxU.ToString();
                         }
                         else if (value < minU)
                         {
-                            vaild = false;
-                            fail = Resources.ValidateGreaterThan + " " + minU.ToString();
+                            valid = false;
+                            msg = Resources.ValidateGreaterThan + " " + minU.ToString();
                         }
                     }
                 }
                 catch (Exception)
                 {
-                    vaild = false;
-                    fail = Resources.ValidateMustBeNumeric;
+                    valid = false;
+                    msg = Resources.ValidateMustBeNumeric;
                 }
             }
             else if (format == "bcd")
@@ -257,20 +257,20 @@ namespace TelteLor
                 // FormatLength of 2 rejects them and allows at most 4 digits.
                 if ((data.Length + 1) / 2 > mLength)
                 {
-                    vaild = false;
-                    fail = Resources.ValidateBCDTooManyDigits + " " + (mLength * 2).ToString();
+                    valid = false;
+                    msg = Resources.ValidateBCDTooManyDigits + " " + (mLength * 2).ToString();
                 }
-                if (vaild)
+                if (valid)
                 {
                     try
                     {
-                        fail = ValidateBCDString(data);
-                        if (fail.Length > 0) vaild = false;
+                        msg = ValidateBCDString(data);
+                        if (msg.Length > 0) valid = false;
                     }
                     catch (Exception)
                     {
-                        vaild = false;
-                        fail = Resources.ValidateBCDInvalidCharacters;
+                        valid = false;
+                        msg = Resources.ValidateBCDInvalidCharacters;
                     }
                 }
             }
@@ -284,8 +284,8 @@ namespace TelteLor
                 }
                 catch (Exception exc)
                 {
-                    vaild = false;
-                    fail = Resources.ValidateFloatIncorrectFormat + " " + exc.Message;
+                    valid = false;
+                    msg = Resources.ValidateFloatIncorrectFormat + " " + exc.Message;
                 }
             }
             else if (format == "double")
@@ -296,20 +296,20 @@ namespace TelteLor
                 }
                 catch (Exception exc)
                 {
-                    vaild = false;
-                    fail = Resources.ValidateDoubleIncorrectFormat + " " + exc.Message;
+                    valid = false;
+                    msg = Resources.ValidateDoubleIncorrectFormat + " " + exc.Message;
                 }
             }
             else
             {
-                vaild = false;
-                fail = Resources.ValidateUnknownDataType + " " + mFormatType;
+                valid = false;
+                msg = Resources.ValidateUnknownDataType + " " + mFormatType;
             }
             // The message is shown, then focus and selection return here so the entry can be
             // corrected at once.
-            if (!vaild)
+            if (!valid)
             {
-                MessageBox.Show(Resources.ValidateInvalidData + " " + fail + ". " + Resources.ValidatePleaseCorrect, Resources.ValidateDataEntry);
+                MessageBox.Show(Resources.ValidateInvalidData + " " + msg + ". " + Resources.ValidatePleaseCorrect, Resources.ValidateDataEntry);
                 Focus();
                 SelectAll();
             }

@@ -146,7 +146,7 @@ namespace TelteLor
 
         private bool CheckBCDByte(char aValue)
         {
-            bool It = true;
+            bool valid = true;
             byte value = (byte)aValue;
             if (aValue == '+') return true;
             else if (aValue == '-') return true;
@@ -154,8 +154,8 @@ namespace TelteLor
             else
             {
                 value -= 48;
-                if (value > 9) It = false;
-                return It;
+                if (value > 9) valid = false;
+                return valid;
             }
         }
     }

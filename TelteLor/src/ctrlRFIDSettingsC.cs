@@ -35,17 +35,17 @@ namespace TelteLor
                     cbUseCRCCheck.Checked = true;
                 }
 
-                bool bCooking = false;
+                bool bContinuous = false;
                 // Convert.ToBoolean throws on text other than "true" or "false". The catch leaves
                 // continuous reading unchecked.
                 try
                 {
-                    bCooking = Convert.ToBoolean(Program.RFIDConfig.getAppSettingValue("continuous"));
+                    bContinuous = Convert.ToBoolean(Program.RFIDConfig.getAppSettingValue("continuous"));
                 }
                 catch (Exception)
                 { }
 
-                chkContinuous.Checked = bCooking;
+                chkContinuous.Checked = bContinuous;
 
                 val = Program.RFIDConfig.getAppSettingValue("codetagtype");
 

@@ -18,7 +18,7 @@ namespace TelteLor
 
 		private System.ComponentModel.IContainer components = null;
 
-		private string f;
+		private string mSelectedType;
 
 
 		protected override void Dispose( bool disposing )
@@ -100,12 +100,12 @@ namespace TelteLor
 		{
 			get
 			{
-				return f;
+				return mSelectedType;
 			}
 
 			set
 			{
-				f = value;
+				mSelectedType = value;
 			}
 		}
 		

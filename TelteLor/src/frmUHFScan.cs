@@ -49,23 +49,23 @@ namespace TelteLor
             // Cleared first because setDataToGrid calls this on every refresh, so styles would
             // otherwise stack up.
             dgScanData.TableStyles.Clear();
-            DataGridTableStyle ts1 = new DataGridTableStyle();
+            DataGridTableStyle tableStyle = new DataGridTableStyle();
             // Must match the table name given to CreateDataTable in setDataToGrid, or the grid
             // ignores this style and shows default columns.
-            ts1.MappingName = "TagDataHolder";
+            tableStyle.MappingName = "TagDataHolder";
 
-            DataGridTextBoxColumn tt = new DataGridTextBoxColumn();
-            tt.HeaderText = "EPC #";
-            tt.MappingName = "TagID";
-            tt.Width = 160;
-            ts1.GridColumnStyles.Add(tt);
+            DataGridTextBoxColumn column = new DataGridTextBoxColumn();
+            column.HeaderText = "EPC #";
+            column.MappingName = "TagID";
+            column.Width = 160;
+            tableStyle.GridColumnStyles.Add(column);
 
-            tt = new DataGridTextBoxColumn();
-            tt.HeaderText = "Count";
-            tt.MappingName = "Count";
-            tt.Width = 40;
-            ts1.GridColumnStyles.Add(tt);
-            dgScanData.TableStyles.Add(ts1);
+            column = new DataGridTextBoxColumn();
+            column.HeaderText = "Count";
+            column.MappingName = "Count";
+            column.Width = 40;
+            tableStyle.GridColumnStyles.Add(column);
+            dgScanData.TableStyles.Add(tableStyle);
         }
 
         private void btnReadData_Click(object sender, EventArgs e)
