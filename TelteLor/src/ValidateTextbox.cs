@@ -163,12 +163,12 @@ namespace TelteLor
                                 if (ebyte < 0)
                                 {
                                     valid = false;
-                                    msg = Properties.Resources.ValidateGreaterThan + " " + (byte)0;
+                                    msg = Properties.Resources.ValidateGreaterThan + " " + 0;
                                 }
                                 else if (ebyte > 255)
                                 {
                                     valid = false;
-                                    msg = Properties.Resources.ValidateLessThan + " " + (byte)255;
+                                    msg = Properties.Resources.ValidateLessThan + " " + 255;
                                 }
                             }
                             catch (Exception)
@@ -214,7 +214,7 @@ namespace TelteLor
                                     case 4:
                                         max = 2147483647;
                                         min = -2147483648;
-                                        maxU = (long)4294967295;
+                                        maxU = 4294967295;
                                         minU = 0;
                                         break;
                                 }

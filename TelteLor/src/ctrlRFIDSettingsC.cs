@@ -109,7 +109,7 @@ namespace TelteLor
             {
                 // One failure stops the remaining fields from loading. Fields already set keep
                 // their new values.
-                Common.Logger.append("ctrlRFIDSettingsC - " + ex.Message.ToString(), Common.Logger.ALL);
+                Common.Logger.append("ctrlRFIDSettingsC - " + ex.Message, Common.Logger.ALL);
             }
         }
 
@@ -160,7 +160,7 @@ namespace TelteLor
             catch (Exception ex)
             {
                 // Settings written before the failure stay written.
-                Common.Logger.append("frmRFIDSettingsC - Save - " + ex.Message.ToString(), Common.Logger.ALL);
+                Common.Logger.append("frmRFIDSettingsC - Save - " + ex.Message, Common.Logger.ALL);
             }
             
         }
@@ -190,7 +190,7 @@ namespace TelteLor
             }
             catch (Exception ex)
             {
-                Common.Logger.append("ctrlRFIDSettingsC - Save Barcode - " + ex.Message.ToString(), Common.Logger.ALL);
+                Common.Logger.append("ctrlRFIDSettingsC - Save Barcode - " + ex.Message, Common.Logger.ALL);
             }
         }
 

@@ -354,7 +354,7 @@ namespace TelteLor
 			}
 			catch(Exception ex)
 			{
-				Common.Logger.append("ctrlRFIDSettingsM - " + ex.Message.ToString(), Common.Logger.ALL);
+				Common.Logger.append("ctrlRFIDSettingsM - " + ex.Message, Common.Logger.ALL);
 			}			
 		}
 		
@@ -409,7 +409,7 @@ namespace TelteLor
 			}
 			catch(Exception ex)
 			{
-				Common.Logger.append("ctrlRFIDSettingsM - Save - " + ex.Message.ToString(), Common.Logger.ALL);
+				Common.Logger.append("ctrlRFIDSettingsM - Save - " + ex.Message, Common.Logger.ALL);
 			}			
 		}
 
@@ -454,7 +454,7 @@ namespace TelteLor
 			}
 			catch(Exception ex)
 			{
-				Common.Logger.append("ctrlRFIDSettingsM - Save Barcode - " + ex.Message.ToString(), Common.Logger.ALL);
+				Common.Logger.append("ctrlRFIDSettingsM - Save Barcode - " + ex.Message, Common.Logger.ALL);
 			}
 		}
 

@@ -138,7 +138,7 @@ namespace TelteLor
 				}
 				catch(Exception ex)
 				{
-					Common.Logger.append("frmClearTag - ClearTag error: " + ex.Message.ToString(), 0);
+					Common.Logger.append("frmClearTag - ClearTag error: " + ex.Message, 0);
 					Cursor.Current = Cursors.Default;
 					MessageBox.Show(Properties.Resources.ClearTagFailed + " " + ex.Message);
 				}
