@@ -118,7 +118,7 @@ namespace TelteLor
 								Program.PlaySuccess();
 							MessageBox.Show(Properties.Resources.ClearTagSuccess);
 
-							Common.Logger.append("frmClearTag - ClearTag successfully cleard " + aNumBytes.ToString() + " bytes", 0); 
+							Common.Logger.append("frmClearTag - ClearTag successfully cleard " + aNumBytes.ToString() + " bytes", Common.Logger.ALL); 
 						}
 						else
 						{
@@ -130,7 +130,7 @@ namespace TelteLor
 							if (strErr.Length > 0)
 								MessageBox.Show(Properties.Resources.ClearTagFailed + " " + strErr);
 
-							Common.Logger.append("frmClearTag - ClearTag failed: " + strErr, 0); 
+							Common.Logger.append("frmClearTag - ClearTag failed: " + strErr, Common.Logger.ALL); 
 						}
 					}
 
@@ -138,7 +138,7 @@ namespace TelteLor
 				}
 				catch(Exception ex)
 				{
-					Common.Logger.append("frmClearTag - ClearTag error: " + ex.Message, 0);
+					Common.Logger.append("frmClearTag - ClearTag error: " + ex.Message, Common.Logger.ALL);
 					Cursor.Current = Cursors.Default;
 					MessageBox.Show(Properties.Resources.ClearTagFailed + " " + ex.Message);
 				}
