@@ -45,8 +45,7 @@ namespace TelteLor
             // Each value is read in its own try, so one failure leaves the others displayed.
             try
             {
-                string lDriverVersion = Program.Logic.RFID.GetDLLVersion();
-                lblDllVersion.Text = lDriverVersion;
+                lblDllVersion.Text = Program.Logic.RFID.GetDLLVersion();
             }
             catch (Exception) { }
 

@@ -408,8 +408,7 @@ namespace TelteLor
         {
             get 
             {
-                Common.Config config = GetRFIDConfig(RFIDHeadType);
-                return config; 
+                return GetRFIDConfig(RFIDHeadType);
             }
             set 
             {

@@ -30,8 +30,7 @@ namespace TelteLor
             //
             InitializeComponent();
 
-            About lTempAbout = new About();
-            pnlSplash.Controls.Add(lTempAbout);
+            pnlSplash.Controls.Add(new About());
         }
 
         /// <summary>

@@ -224,8 +224,7 @@ namespace TelteLor
         {
             // A fresh DataTable is built on every update, and the column styles are applied again
             // after binding.
-            System.Data.DataTable dt = Program.CreateDataTable<TagDataHolder>(mScans, "TagDataHolder");
-            dgScanData.DataSource = dt;
+            dgScanData.DataSource = Program.CreateDataTable<TagDataHolder>(mScans, "TagDataHolder");
             setDataGridColumnStyles();
         }
 
