@@ -170,7 +170,7 @@ namespace RFID
                     mConnection = new ConnectionHandle();
                     mReader = new BISMReader();
                     int iRet = mReader.OpenCOMPort(1, ref mConnection);
-                    if (iRet == 51 /* COMPORT_OPEN */)
+                    if (iRet == (int)ErrorCodes.ComPortOpen)
                     {
                         mErrorString = "";
 
@@ -210,8 +210,8 @@ namespace RFID
             if (mReader != null) err = mReader.ResetReader(mConnection);
 
             mErrorString = string.Empty;
-            if (err != 0) mErrorString = ConvertErrorCode(err);
-            return err == 0;
+            if (err != (int)ErrorCodes.NoError) mErrorString = ConvertErrorCode(err);
+            return err == (int)ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -283,9 +283,9 @@ namespace RFID
                 int count = 0;
                 int iRet = mReader.OpenCOMPort(1, ref mConnection);
                 // Retries the port up to 10 more times (11 attempts in all), closing and renewing
-                // the handle before each attempt. 51 is the reader library's "COM port open" code,
-                // the only result treated as success.
-                while (iRet != 51 && count < 10)
+                // the handle before each attempt. ComPortOpen is the only result treated as
+                // success.
+                while (iRet != (int)ErrorCodes.ComPortOpen && count < 10)
                 {
                     iRet = mReader.COMPortState(1);
                     iRet = mReader.CloseCOMPort(ref mConnection);
@@ -295,7 +295,7 @@ namespace RFID
                 }
 
 
-                if (iRet == 51)
+                if (iRet == (int)ErrorCodes.ComPortOpen)
                 {
                     // CodeTagType on the new handle is set to 0 before OpenReader is given the
                     // converted code tag type.
@@ -304,9 +304,9 @@ namespace RFID
 
                     count = 0;
 
-                    // 57 is the "reader opened" code. Like the port, the reader gets up to 10 more
-                    // attempts with the same CRC check, each preceded by ReLoadUSB and CloseReader.
-                    while (reader != 57 && count < 10)
+                    // Like the port, the reader gets up to 10 more attempts at ReaderOpened with the
+                    // same CRC check, each preceded by ReLoadUSB and CloseReader.
+                    while (reader != (int)ErrorCodes.ReaderOpened && count < 10)
                     {
                         mReader.ReLoadUSB(mConnection);
                         reader = mReader.CloseReader(ref mConnection);
@@ -315,7 +315,7 @@ namespace RFID
                     }
 
                     //Success
-                    if (reader == 57)
+                    if (reader == (int)ErrorCodes.ReaderOpened)
                     {
                         // A readtimeout of 0 falls back to 5 seconds. For example, readtimeout 0
                         // polls for up to 5 s, and readtimeout 3 polls for up to 3 s.
@@ -325,16 +325,16 @@ namespace RFID
 
                         TimeSpan ts = new TimeSpan(0, 0, iReadTimeout);
                         mStartRead = DateTime.Now;
-                        int iDCPresent = 2;
-                        // ReadData returning 2 means keep polling. Any other result ends the loop
-                        // at once, and so does reaching the timeout.
-                        while (iDCPresent == 2 && DateTime.Now - mStartRead < ts)
+                        int iDCPresent = (int)ErrorCodes.ReadError;
+                        // ReadData returning ReadError means keep polling. Any other result ends
+                        // the loop at once, and so does reaching the timeout.
+                        while (iDCPresent == (int)ErrorCodes.ReadError && DateTime.Now - mStartRead < ts)
                         {
                             iDCPresent = mReader.ReadData(mConnection, aStartOffset, aLength, ref ret);
                         }
-                        // Every non-zero final result, including a timeout still at 2, is reported
-                        // as NoDCPresent rather than through ConvertErrorCode.
-                        if (iDCPresent != 0)
+                        // Every final result other than NoError, including a timeout still at
+                        // ReadError, is reported as NoDCPresent rather than through ConvertErrorCode.
+                        if (iDCPresent != (int)ErrorCodes.NoError)
                             mErrorString = Properties.Resources.NoDCPresent;
                     }
                     else
@@ -404,11 +404,11 @@ namespace RFID
                     iReadTimeout = 5;
 
                 TimeSpan ts = new TimeSpan(0, 0, iReadTimeout);
-                int iDCPresent = 2;
+                int iDCPresent = (int)ErrorCodes.ReadError;
                 mStartRead = DateTime.Now;
-                // Same polling rule as in Read: repeat while ReadData returns 2, until the
+                // Same polling rule as in Read: repeat while ReadData returns ReadError, until the
                 // timeout.
-                while (iDCPresent == 2 && DateTime.Now - mStartRead < ts)
+                while (iDCPresent == (int)ErrorCodes.ReadError && DateTime.Now - mStartRead < ts)
                 {
                     iDCPresent = mReader.ReadData(mConnection, aOffset, aLength, ref ret);
                 }
@@ -456,7 +456,7 @@ namespace RFID
                     int sizeData = mReader.WriteData(mConnection, iStartOffset, strBuffer, (uint)strBuffer.Length);
                     int error = mReader.GetLastError();
                     // Success is judged from GetLastError, not from the WriteData return value.
-                    ret = (error == 0);
+                    ret = (error == (int)ErrorCodes.NoError);
                     mErrorString = ConvertErrorCode(error);
                 }
                 catch (Exception ex)
@@ -571,223 +571,223 @@ namespace RFID
 
             switch (iErr)
             {
-                case 8:
+                case (int)ErrorCodes.BccError:
                     ret = Properties.Resources.BccError;
                     break;
 
-                case 9:
+                case (int)ErrorCodes.CableError:
                     ret = Properties.Resources.CableError;
                     break;
 
-                case 75:
+                case (int)ErrorCodes.ChangeReaderKey:
                     ret = Properties.Resources.ChangeReaderKey;
                     break;
 
-                case 76:
+                case (int)ErrorCodes.ChangeTagKey:
                     ret = Properties.Resources.ChangeTagKey;
                     break;
 
-                case 52:
+                case (int)ErrorCodes.ComPortClosed:
                     ret = Properties.Resources.ComPortClosed;
                     break;
 
-                case 53:
+                case (int)ErrorCodes.ComPortExists:
                     ret = Properties.Resources.ComPortExists;
                     break;
 
-                case 54:
+                case (int)ErrorCodes.ComPortNotExists:
                     ret = Properties.Resources.ComPortNotExists;
                     break;
 
-                case 51:
+                case (int)ErrorCodes.ComPortOpen:
                     ret = Properties.Resources.ComPortOpen;
                     break;
 
-                case 49:
+                case (int)ErrorCodes.ComPortUsed:
                     ret = Properties.Resources.ComPortUsed;
                     break;
 
-                case 1069:
+                case (int)ErrorCodes.DataOver1024Bytes:
                     ret = Properties.Resources.DataOver1024Bytes;
                     break;
 
-                case 68:
+                case (int)ErrorCodes.DataCarrierInitFailed:
                     ret = Properties.Resources.DataCarrierInitFailed;
                     break;
 
-                case 15:
+                case (int)ErrorCodes.DCAddr:
                     ret = Properties.Resources.DCAddr;
                     break;
 
-                case 14:
+                case (int)ErrorCodes.DCCrc:
                     ret = Properties.Resources.DCCrc;
                     break;
 
-                case 16:
+                case (int)ErrorCodes.DCFuncNotSupported:
                     ret = Properties.Resources.DCFuncNotSupported;
                     break;
 
-                case 61:
+                case (int)ErrorCodes.DLLVersionExists:
                     ret = Properties.Resources.DLLVersionExists;
                     break;
 
-                case 18:
+                case (int)ErrorCodes.Eeprom:
                     ret = Properties.Resources.Eeprom;
                     break;
 
-                case 63:
+                case (int)ErrorCodes.FreePortObject:
                     ret = Properties.Resources.FreePortObject;
                     break;
 
-                case 13:
+                case (int)ErrorCodes.HeadCommunication:
                     ret = Properties.Resources.HeadCommunication;
                     break;
 
-                case 6:
+                case (int)ErrorCodes.Interface:
                     ret = Properties.Resources.Interface;
                     break;
 
-                case 66:
+                case (int)ErrorCodes.InvalidCommHandle:
                     ret = Properties.Resources.InvalidCommHandle;
                     break;
 
-                case 12:
+                case (int)ErrorCodes.NewCmdHeadSelect:
                     ret = Properties.Resources.NewCmdHeadSelect;
                     break;
 
-                case 10:
+                case (int)ErrorCodes.NewCmdRead:
                     ret = Properties.Resources.NewCmdRead;
                     break;
 
-                case 11:
+                case (int)ErrorCodes.NewCmdWrite:
                     ret = Properties.Resources.NewCmdWrite;
                     break;
 
-                case 65:
+                case (int)ErrorCodes.NoAnswer:
                     ret = Properties.Resources.NoAnswer;
                     break;
 
-                case 1:
+                case (int)ErrorCodes.NoDCPresent:
                     ret = Properties.Resources.NoDCPresent;
                     break;
 
-                case 64:
+                case (int)ErrorCodes.NoFreePortObject:
                     ret = Properties.Resources.NoFreePortObject;
                     break;
 
-                case 62:
+                case (int)ErrorCodes.OtherPortsUsed:
                     ret = Properties.Resources.OtherPortsUsed;
                     break;
 
-                case 82:
+                case (int)ErrorCodes.PowerOffRWHead:
                     ret = Properties.Resources.PowerOffRWHead;
                     break;
 
-                case 2:
+                case (int)ErrorCodes.ReadError:
                     ret = Properties.Resources.ReadError;
                     break;
 
-                case 0:
+                case (int)ErrorCodes.NoError:
                     ret = Properties.Resources.NoError;
                     break;
 
-                case 83:
+                case (int)ErrorCodes.ReadComPort:
                     ret = Properties.Resources.ReadComPort;
                     break;
 
-                case 3:
+                case (int)ErrorCodes.ReadDCRemoved:
                     ret = Properties.Resources.ReadDCRemoved;
                     break;
 
-                case 59:
+                case (int)ErrorCodes.ReaderClosed:
                     ret = Properties.Resources.ReaderClosed;
                     break;
 
-                case 60:
+                case (int)ErrorCodes.ReaderClosing:
                     ret = Properties.Resources.ReaderClosing;
                     break;
 
-                case 55:
+                case (int)ErrorCodes.ReaderExist:
                     ret = Properties.Resources.ReaderExist;
                     break;
 
-                case 67:
+                case (int)ErrorCodes.ReaderInitFailed:
                     ret = Properties.Resources.ReaderInitFailed;
                     break;
 
-                case 56:
+                case (int)ErrorCodes.ReaderNotExist:
                     ret = Properties.Resources.ReaderNotExist;
                     break;
 
-                case 57:
+                case (int)ErrorCodes.ReaderOpened:
                     ret = Properties.Resources.ReaderOpened;
                     break;
 
-                case 58:
+                case (int)ErrorCodes.ReaderOpening:
                     ret = Properties.Resources.ReaderOpening;
                     break;
 
-                case 70:
+                case (int)ErrorCodes.TooSmallData:
                     ret = Properties.Resources.TooSmallData;
                     break;
 
-                case 80:
+                case (int)ErrorCodes.ReloadUSB:
                     ret = Properties.Resources.ReloadUSB;
                     break;
 
-                case 50:
+                case (int)ErrorCodes.RWHeadUsed:
                     ret = Properties.Resources.RWHeadUsed;
                     break;
 
-                case 7:
+                case (int)ErrorCodes.TelegramFormat:
                     ret = Properties.Resources.TelegramFormat;
                     break;
 
-                case 71:
+                case (int)ErrorCodes.TestReader:
                     ret = Properties.Resources.TestReader;
                     break;
 
-                case 74:
+                case (int)ErrorCodes.TurnOffAnt:
                     ret = Properties.Resources.TurnOffAnt;
                     break;
 
-                case 73:
+                case (int)ErrorCodes.TurnOnAnt:
                     ret = Properties.Resources.TurnOnAnt;
                     break;
 
-                case -1:
+                case (int)ErrorCodes.Unknown:
                     ret = Properties.Resources.Unknown;
                     break;
 
-                case 72:
+                case (int)ErrorCodes.UnknownCodeTag:
                     ret = Properties.Resources.UnknownCodeTag;
                     break;
 
-                case 79:
+                case (int)ErrorCodes.UnloadUSB:
                     ret = Properties.Resources.UnloadUSB;
                     break;
 
-                case 81:
+                case (int)ErrorCodes.USBPortInit:
                     ret = Properties.Resources.USBPortInit;
                     break;
 
-                case 4:
+                case (int)ErrorCodes.Write:
                     ret = Properties.Resources.Write;
                     break;
 
-                case 84:
+                case (int)ErrorCodes.WriteComPort:
                     ret = Properties.Resources.WriteComPort;
                     break;
 
-                case 5:
+                case (int)ErrorCodes.WriteDCRemoved:
                     ret = Properties.Resources.WriteDCRemoved;
                     break;
 
-                case 78:
+                case (int)ErrorCodes.WrongCodeTagType:
                     ret = Properties.Resources.WrongCodeTagType;
                     break;
 
-                case 77:
+                case (int)ErrorCodes.WrongKeyLength:
                     ret = Properties.Resources.WrongKeyLength;
                     break;
 
