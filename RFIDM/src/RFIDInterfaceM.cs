@@ -97,10 +97,10 @@ namespace RFID
 
         private void test()
         {
-            int port;
+            int portStatus;
             string readData;
-            int status1;
-            int status2;
+            int readerStatus;
+            int readStatus;
 
             try
             {
@@ -108,7 +108,7 @@ namespace RFID
 
                 if (mReader == null) mReader = new BISMReader();
 
-                port = mReader.OpenCOMPort(1, ref mConnection);
+                portStatus = mReader.OpenCOMPort(1, ref mConnection);
             }
             catch (Exception ex)
             {
@@ -118,8 +118,8 @@ namespace RFID
             if (mReader != null)
             {
                 readData = "";
-                status1 = mReader.OpenReader(ref mConnection, false, 0);
-                status2 = mReader.ReadData(mConnection, 0, 40, ref readData);
+                readerStatus = mReader.OpenReader(ref mConnection, false, 0);
+                readStatus = mReader.ReadData(mConnection, 0, 40, ref readData);
 
 
                 mReader.CloseReader(ref mConnection);
@@ -143,7 +143,7 @@ namespace RFID
 
                 // The OpenCOMPort result is not checked here. This method reports false only when
                 // an exception is thrown. The port number is fixed at 1.
-                int port = mReader.OpenCOMPort(1, ref mConnection);
+                int portStatus = mReader.OpenCOMPort(1, ref mConnection);
                 mErrorString = "";
             }
             catch (Exception ex)
@@ -300,22 +300,22 @@ namespace RFID
                     // CodeTagType on the new handle is set to 0 before OpenReader is given the
                     // converted code tag type.
                     mConnection.CodeTagType = 0;
-                    int reader = mReader.OpenReader(ref mConnection, aUseCRCCheck, newCodeTag);
+                    int readerStatus = mReader.OpenReader(ref mConnection, aUseCRCCheck, newCodeTag);
 
                     count = 0;
 
                     // Like the port, the reader gets up to 10 more attempts at ReaderOpened with the
                     // same CRC check, each preceded by ReLoadUSB and CloseReader.
-                    while (reader != (int)ErrorCodes.ReaderOpened && count < 10)
+                    while (readerStatus != (int)ErrorCodes.ReaderOpened && count < 10)
                     {
                         mReader.ReLoadUSB(mConnection);
-                        reader = mReader.CloseReader(ref mConnection);
+                        readerStatus = mReader.CloseReader(ref mConnection);
                         count++;
-                        reader = mReader.OpenReader(ref mConnection, aUseCRCCheck, newCodeTag);
+                        readerStatus = mReader.OpenReader(ref mConnection, aUseCRCCheck, newCodeTag);
                     }
 
                     //Success
-                    if (reader == (int)ErrorCodes.ReaderOpened)
+                    if (readerStatus == (int)ErrorCodes.ReaderOpened)
                     {
                         // A readtimeout of 0 falls back to 5 seconds. For example, readtimeout 0
                         // polls for up to 5 s, and readtimeout 3 polls for up to 3 s.
@@ -338,7 +338,7 @@ namespace RFID
                             mErrorString = Properties.Resources.NoDCPresent;
                     }
                     else
-                        mErrorString = ConvertErrorCode(reader);
+                        mErrorString = ConvertErrorCode(readerStatus);
                 }
                 else
                 {
@@ -355,7 +355,7 @@ namespace RFID
             finally
             {
                 mReader.CloseReader(ref mConnection);
-                int ret2 = mReader.CloseCOMPort(ref mConnection);
+                int closeStatus = mReader.CloseCOMPort(ref mConnection);
                 mReader = null;
             }
 
@@ -373,7 +373,7 @@ namespace RFID
                 uint newCodeTag = ConvertCodeTag(Settings.getAppSettingValue("codetagtype"));
                 try
                 {
-                    int mReader1 = mReader.OpenReader(ref mConnection, Convert.ToBoolean(Settings.getAppSettingValue("usecrccheck")), newCodeTag);
+                    int readerStatus = mReader.OpenReader(ref mConnection, Convert.ToBoolean(Settings.getAppSettingValue("usecrccheck")), newCodeTag);
 
                     ReadThread reader = new ReadThread(this, Settings);
                     // Unchecked uint-to-int casts, so values above int.MaxValue become negative.
@@ -450,7 +450,7 @@ namespace RFID
                 uint newCodeTag = ConvertCodeTag(aCodeTagType);
                 try
                 {
-                    int reader = mReader.OpenReader(ref mConnection, aUseCRCCheck, newCodeTag);
+                    int readerStatus = mReader.OpenReader(ref mConnection, aUseCRCCheck, newCodeTag);
 
                     // The length passed is the string's character count.
                     int sizeData = mReader.WriteData(mConnection, iStartOffset, strBuffer, (uint)strBuffer.Length);
