@@ -302,12 +302,12 @@ namespace RFID
 
         public bool ResetReader()
         {
-            bool bRetrunVal = true;
+            bool bRetVal = true;
             // The USB driver is reloaded before the reader reset. Both return codes are ignored,
             // and this always returns true.
             BISCReader.Instance.ReLoadUSB(mConnection);
             BISCReader.Instance.ResetReader(mConnection);
-            return bRetrunVal;
+            return bRetVal;
         }
 
         /// <summary>
