@@ -139,7 +139,7 @@ namespace RFID
             // Both settings are read on every call. Convert.ToBoolean accepts only "True" or
             // "False" in any case, so other text throws FormatException to the caller, while a
             // missing (null) value counts as false.
-            retString = Read(aStartOffset, aLength, (string)(GetSettings().getAppSettingValue("codetagtype")), (System.Convert.ToBoolean(GetSettings().getAppSettingValue("usecrccheck"))));
+            retString = Read(aStartOffset, aLength, GetSettings().getAppSettingValue("codetagtype"), (System.Convert.ToBoolean(GetSettings().getAppSettingValue("usecrccheck"))));
             return retString;
         }
         private string Test(CodeTags aType, uint iStartOffset, uint iLength, bool aUseCRCCheck)
@@ -335,7 +335,7 @@ namespace RFID
         /// <param name="aBuffer"></param>
         public bool Write(uint aStartOffset, string aBuffer)
         {
-            bool retVal = Write(aStartOffset, (string)(GetSettings().getAppSettingValue("codetagtype")), (System.Convert.ToBoolean(GetSettings().getAppSettingValue("usecrccheck"))), aBuffer);
+            bool retVal = Write(aStartOffset, GetSettings().getAppSettingValue("codetagtype"), (System.Convert.ToBoolean(GetSettings().getAppSettingValue("usecrccheck"))), aBuffer);
             return retVal;
         }
 
