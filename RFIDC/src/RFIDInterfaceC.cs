@@ -135,12 +135,10 @@ namespace RFID
 
         public string Read(uint aStartOffset, uint aLength)
         {
-            string retString = "";
             // Both settings are read on every call. Convert.ToBoolean accepts only "True" or
             // "False" in any case, so other text throws FormatException to the caller, while a
             // missing (null) value counts as false.
-            retString = Read(aStartOffset, aLength, GetSettings().getAppSettingValue("codetagtype"), (System.Convert.ToBoolean(GetSettings().getAppSettingValue("usecrccheck"))));
-            return retString;
+            return Read(aStartOffset, aLength, GetSettings().getAppSettingValue("codetagtype"), (System.Convert.ToBoolean(GetSettings().getAppSettingValue("usecrccheck"))));
         }
         private string Test(CodeTags aType, uint iStartOffset, uint iLength, bool aUseCRCCheck)
         {
@@ -241,8 +239,7 @@ namespace RFID
                 // OpenReader or ReadData. If the port or reader failed to open, the message
                 // reflects the library's last recorded error.
                 int iTemp = BISCReader.Instance.ReadData(mConnection, iStartOffset, iLength, ref strRetVal);
-                int iLastError = BISCReader.Instance.GetLastError();
-                this.mErrorString = ConvertErrorCode(iLastError);
+                this.mErrorString = ConvertErrorCode(BISCReader.Instance.GetLastError());
             }
             catch (Exception ex)
             {
@@ -295,8 +292,7 @@ namespace RFID
         {
             string retValue = string.Empty;
             int iTemp = BISCReader.Instance.ReadData(mConnection, aOffset, aLength, ref retValue);
-            int iLastError = BISCReader.Instance.GetLastError();
-            this.mErrorString = ConvertErrorCode(iLastError);
+            this.mErrorString = ConvertErrorCode(BISCReader.Instance.GetLastError());
             return retValue;
         }
 
@@ -335,8 +331,7 @@ namespace RFID
         /// <param name="aBuffer"></param>
         public bool Write(uint aStartOffset, string aBuffer)
         {
-            bool retVal = Write(aStartOffset, GetSettings().getAppSettingValue("codetagtype"), (System.Convert.ToBoolean(GetSettings().getAppSettingValue("usecrccheck"))), aBuffer);
-            return retVal;
+            return Write(aStartOffset, GetSettings().getAppSettingValue("codetagtype"), (System.Convert.ToBoolean(GetSettings().getAppSettingValue("usecrccheck"))), aBuffer);
         }
 
         protected bool Write(uint iStartOffset, string aCodeTagType, bool aUseCRCCheck, string strBuffer)

@@ -248,13 +248,10 @@ namespace RFID
         /// <returns>Result of operation (string)</returns>
         public string Read(uint aOffset, uint aLength)
         {
-            string ret = "";
             // Needs settings keys "codetagtype" and "usecrccheck". Convert.ToBoolean accepts
             // "true"/"false" in any case, treats a null string as false and throws FormatException
             // for other text.
-            ret = Read(aOffset, aLength, GetSettings().getAppSettingValue("codetagtype"), Convert.ToBoolean(GetSettings().getAppSettingValue("usecrccheck")));
-
-            return ret;
+            return Read(aOffset, aLength, GetSettings().getAppSettingValue("codetagtype"), Convert.ToBoolean(GetSettings().getAppSettingValue("usecrccheck")));
         }
 
         /// <summary>
@@ -415,8 +412,7 @@ namespace RFID
 
                 // The stored message comes from GetLastError, not from the loop's last ReadData
                 // result. A success stores the NoError text, not an empty string.
-                int error = mReader.GetLastError();
-                mErrorString = ConvertErrorCode(error);
+                mErrorString = ConvertErrorCode(mReader.GetLastError());
             }
 
             return ret;
@@ -425,9 +421,7 @@ namespace RFID
         public bool Write(uint aOffset, string aData)
         {
             // Same settings keys and parsing as Read(uint, uint).
-            bool ret = Write(aOffset, GetSettings().getAppSettingValue("codetagtype"), Convert.ToBoolean(GetSettings().getAppSettingValue("usecrccheck")), aData);
-
-            return ret;
+            return Write(aOffset, GetSettings().getAppSettingValue("codetagtype"), Convert.ToBoolean(GetSettings().getAppSettingValue("usecrccheck")), aData);
         }
 
         /// <summary>
