@@ -19,53 +19,53 @@ namespace Common
 		//
 		// Generic Access Rights
 		//
-		public static uint GENERIC_READ   = (uint) ( 0x80000000 );
-		public static uint GENERIC_WRITE   = (uint) ( 0x40000000 );
-		public static uint GENERIC_EXECUTE   = (uint) ( 0x20000000 );
-		public static uint GENERIC_ALL    = (uint) ( 0x10000000 );
+		public static uint GENERIC_READ   = 0x80000000;
+		public static uint GENERIC_WRITE   = 0x40000000;
+		public static uint GENERIC_EXECUTE   = 0x20000000;
+		public static uint GENERIC_ALL    = 0x10000000;
 
 		//
 		// File Share Access Rights
 		//
-		public static uint FILE_SHARE_READ    = (uint) ( 0x00000001 );
-		public static uint FILE_SHARE_WRITE   = (uint) ( 0x00000002 );
-		public static uint FILE_SHARE_DELETE  = (uint) ( 0x00000004 );
+		public static uint FILE_SHARE_READ    = 0x00000001;
+		public static uint FILE_SHARE_WRITE   = 0x00000002;
+		public static uint FILE_SHARE_DELETE  = 0x00000004;
 
 		//
 		// Device Creation Disposition
 		// (applied to CreateFile)
 		//
-		public static uint CREATE_NEW             = (uint) ( 1 );
-		public static uint CREATE_ALWAYS          = (uint) ( 2 );
-		public static uint OPEN_EXISTING          = (uint) ( 3 );
-		public static uint OPEN_ALWAYS            = (uint) ( 4 );
-		public static uint TRUNCATE_EXISTING      = (uint) ( 5 );
+		public static uint CREATE_NEW             = 1;
+		public static uint CREATE_ALWAYS          = 2;
+		public static uint OPEN_EXISTING          = 3;
+		public static uint OPEN_ALWAYS            = 4;
+		public static uint TRUNCATE_EXISTING      = 5;
 
 		//
 		// Other
 		//
-		public static uint FILE_ATTRIBUTE_DEVICE = (uint) ( 0x00000040 );
+		public static uint FILE_ATTRIBUTE_DEVICE = 0x00000040;
 
 		//
 		// WaitForSingleObject flags
 		//
-		public static uint INFINITE	              = (uint) ( 0xFFFFFFFF );
+		public static uint INFINITE	              = 0xFFFFFFFF;
 
 		//
 		// CreateMsgQueue
 		//
-		public static uint MSGQUEUE_ALLOW_BROKEN = (uint) ( 0x00000002 );
-		public static uint MSGQUEUE_NOPRECOMMIT = (uint) ( 0x00000001 );
+		public static uint MSGQUEUE_ALLOW_BROKEN = 0x00000002;
+		public static uint MSGQUEUE_NOPRECOMMIT = 0x00000001;
 
 		//
 		// General constants
 		//
-		public static uint MAX_PATH = (uint) ( 256 );
+		public static uint MAX_PATH = 256;
 
 		//
 		// Win32 Error Codes
 		//
-		public static uint ERROR_TIMEOUT = (uint) ( 1460 );
+		public static uint ERROR_TIMEOUT = 1460;
 
 		#endregion
 
