@@ -392,7 +392,7 @@ namespace Common
                             lValue = string.Empty;
 
                             for (lIdx = lLoc; lIdx < (lLoc + lLen); lIdx++)
-                                lValue += (char)aData[lIdx];
+                                lValue += aData[lIdx];
 
 
                             //convert the data for use based on type length
@@ -506,7 +506,7 @@ namespace Common
                                         lBinary[3] = lBytes[0];
                                     }
 
-                                    lFloat = Convert.ToSingle(BitConverter.ToSingle(lBinary, 0));
+                                    lFloat = BitConverter.ToSingle(lBinary, 0);
                                     // "0.####" keeps at most four decimals. Example: 3.14159
                                     // becomes "3.1416".
                                     lItem.SetItem("value", lFloat.ToString("0.####"));
@@ -538,7 +538,7 @@ namespace Common
 
                                     }
 
-                                    lDouble = Convert.ToDouble(BitConverter.ToDouble(lBinary, 0));
+                                    lDouble = BitConverter.ToDouble(lBinary, 0);
                                     lItem.SetItem("value", lDouble.ToString("0.####"));
                                     break;
                             }
@@ -948,7 +948,7 @@ namespace Common
                 int lBStep = -1;
                 int lIdx = 0;
                 byte lCollect = 0;
-                byte lWeight = (byte)0x10;
+                byte lWeight = 0x10;
 
                 for (int i = 0; i < aData.Length && lByteIdx >= 0; i++)
                 {

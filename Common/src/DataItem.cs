@@ -780,12 +780,12 @@ namespace Common
 
     public string GetRemoveStatement(string aTable, string aKeyColumn)
     {
-      return GetRemoveStatement(aTable, aKeyColumn, (String)null, (String)null);
+      return GetRemoveStatement(aTable, aKeyColumn, null, null);
     }
 
     public string GetRemoveStatement(string aTable, string aKeyColumn, string aSecondKeyColumn)
     {
-      return GetRemoveStatement(aTable, aKeyColumn, aSecondKeyColumn, (String)null);
+      return GetRemoveStatement(aTable, aKeyColumn, aSecondKeyColumn, null);
     }
 
     public string GetRemoveStatement(string aTable, string aKeyColumn, string aSecondKeyColumn, string aThirdKeyColumn)
