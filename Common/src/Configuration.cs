@@ -74,8 +74,7 @@ namespace Common
 
             Name = lInfo.Name.Substring(0, lInfo.Name.Length - 4);
 
-            XDocument xmlDoc = new XDocument();
-            xmlDoc = XDocument.Load(aFilename);
+            XDocument xmlDoc = XDocument.Load(aFilename);
 
             XElement lRoot = xmlDoc.Element("configuration");
             // If the root is not configuration, nothing is replaced and true is returned.

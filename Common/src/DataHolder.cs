@@ -43,13 +43,10 @@ namespace Common
 
             //need to build a new list of items by copy
             mData = new List<DataItem>();
-            DataItem lItem, lNew;
 
-            foreach (DataItem item in aHolder.Data)
+            foreach (DataItem lItem in aHolder.Data)
             {
-                lItem = item;
-                lNew = new DataItem(lItem);
-                Data.Add(lNew);
+                Data.Add(new DataItem(lItem));
             }
 
             mName = aHolder.Name;
@@ -418,16 +415,13 @@ namespace Common
                                     break;
                                 case "binary":
                                     // Only the first byte is used. Example: 0x05 gives "00000101".
-                                    string lStr = Convert.ToString(lBytes[0], 2).PadLeft(8, '0');
-                                    lItem.SetItem("value", lStr);
+                                    lItem.SetItem("value", Convert.ToString(lBytes[0], 2).PadLeft(8, '0'));
                                     break;
                                 case "hex":
-                                    string lHStr = ByteArrayToHexString(lBytes);
-                                    lItem.SetItem("value", lHStr);
+                                    lItem.SetItem("value", ByteArrayToHexString(lBytes));
                                     break;
                                 case "byte":
-                                    int lB2 = (int)lBytes[0];
-                                    lItem.SetItem("value",lB2);
+                                    lItem.SetItem("value", (int)lBytes[0]);
                                     break;
                                 case "int":
                                 case "long":
@@ -436,8 +430,7 @@ namespace Common
                                         //get byte value
                                         if (lSigned )
                                         {
-                                            int lSB = (int)((sbyte)lBytes[0]);
-                                            lItem.SetItem("value", lSB);
+                                            lItem.SetItem("value", (int)(sbyte)lBytes[0]);
                                         }
                                         else
                                         {

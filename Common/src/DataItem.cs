@@ -586,7 +586,6 @@ namespace Common
           }
           else if (lType == typeof(DateTime))
           {
-            DateTime lTempDT = (DateTime)lEnum.Value;
             lItems.Append("'");
             lItems.Append("" + ((DateTime)lEnum.Value).ToShortDateString() + " " + ((DateTime)lEnum.Value).ToShortTimeString() + "");
             lItems.Append("'");
@@ -626,7 +625,6 @@ namespace Common
         }
         else if (lType == typeof(DateTime))
         {
-          DateTime lTempDT = (DateTime)lEnum.Value;
           lResult = lResult + " '";
           lResult = lResult + "" + ((DateTime)lEnum.Value).ToShortDateString() + " " + ((DateTime)lEnum.Value).ToShortTimeString() + "";
           lResult = lResult + "'";
@@ -651,7 +649,6 @@ namespace Common
     public string GetExistsStatement(string aTable, string aKeyColumn, string aSecondKeyColumn, string aThirdKeyColumn)
     {
       string lResult = "";
-      IDictionaryEnumerator lEnum = GetEnum();
 
       lResult = "SELECT * FROM " + aTable;
       bool lAddedWhere = false;
@@ -728,7 +725,6 @@ namespace Common
           }
           else if (lType == typeof(DateTime))
           {
-            DateTime lTempDT = (DateTime)lEnum.Value;
             lInner = lInner + "'";
             lInner = lInner + lEnum.Value;
             lInner = lInner + "'";
@@ -791,7 +787,6 @@ namespace Common
     public string GetRemoveStatement(string aTable, string aKeyColumn, string aSecondKeyColumn, string aThirdKeyColumn)
     {
       string lResult = "";
-      IDictionaryEnumerator lEnum = GetEnum();
 
       lResult = "DELETE FROM " + aTable;
       bool lAddedWhere = false;
