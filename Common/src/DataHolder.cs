@@ -130,14 +130,14 @@ namespace Common
 
             int lIdx = 0;
 
-            DataItem lCx;
+            DataItem lCompareItem;
 
             foreach (DataItem lItem in Data)
             {
                 if (aCompare.Data.Count > lIdx)
                 {
-                    lCx = aCompare.Data[lIdx];
-                    if (lItem.GetItemString("name").ToLower() != lCx.GetItemString("name").ToLower())
+                    lCompareItem = aCompare.Data[lIdx];
+                    if (lItem.GetItemString("name").ToLower() != lCompareItem.GetItemString("name").ToLower())
                     {
                         lMatch = false;
                         break;
@@ -727,9 +727,9 @@ namespace Common
                         case "byte":
                             // The cast keeps the low 8 bits. Example: 300 packs as 44. The rest of
                             // the field is '\0'; for BigEndian the byte comes last.
-                            byte lH = (byte)(lItem.GetItemInt("value"));
+                            byte lByte = (byte)(lItem.GetItemInt("value"));
                             lBytes = new byte[lLen];
-                            lBytes[0] = lH;
+                            lBytes[0] = lByte;
                             lBuild.Append(GetBytesString(lBytes, lLen));
                             //move along
                             lLoc += lLen;
@@ -854,11 +854,11 @@ namespace Common
         /// <summary>
         /// Example: 0x0A 0xFF gives "0A FF".
         /// </summary>
-        private string ByteArrayToHexString(byte[] aHex)
+        private string ByteArrayToHexString(byte[] aBytes)
         {
             string lRet = string.Empty;
 
-            foreach (byte b in aHex)
+            foreach (byte b in aBytes)
             {
                 if(lRet.Length > 0)
                     lRet += " ";

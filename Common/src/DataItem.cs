@@ -605,16 +605,16 @@ namespace Common
     {
       string lResult = "";
       IDictionaryEnumerator lEnum = GetEnum();
-      bool aAddAnd = false;
+      bool lAddAnd = false;
 
       lResult = "SELECT * FROM " + aTable + " WHERE";
       while (lEnum.MoveNext())
       {
         if (lEnum.Value == null) continue;
 
-        if (aAddAnd)
+        if (lAddAnd)
           lResult = lResult + " AND";
-        aAddAnd = true;
+        lAddAnd = true;
         lResult = lResult + " " + (string)lEnum.Key + " =";
         Type lType = lEnum.Value.GetType();
         if (lType == typeof(string))
