@@ -47,21 +47,21 @@ namespace Common
         { //Build a data row from items 
           DataTable lTable = new DataTable();
           string lColName = "";
-          foreach (string lInner in mColumnNames)
+          foreach (string lColumn in mColumnNames)
           {
-            lColName = lInner.ToUpper();
+            lColName = lColumn.ToUpper();
             if (!lTable.Columns.Contains(lColName)
-              && lInner.Length > 0)
+              && lColumn.Length > 0)
               lTable.Columns.Add(lColName);
           }
 
           DataRow lResult = lTable.NewRow();
-          foreach (string lInner in mColumnNames)
+          foreach (string lColumn in mColumnNames)
           {
-            lColName = lInner.ToUpper();
-            if (mItems.ContainsKey(lInner)
-              && lInner.Length > 0)
-              lResult[lColName] = mItems[lInner];
+            lColName = lColumn.ToUpper();
+            if (mItems.ContainsKey(lColumn)
+              && lColumn.Length > 0)
+              lResult[lColName] = mItems[lColumn];
           }
           return lResult;
         }
