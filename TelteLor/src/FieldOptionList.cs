@@ -49,11 +49,11 @@ namespace TelteLor
 
             tw.WriteLine("FieldName, ValueName, Value");
 
-            foreach (FieldOptions O in List)
+            foreach (FieldOptions lOptions in List)
             {
-                foreach (FieldOptionDict D in O.Options)
+                foreach (FieldOptionDict lOption in lOptions.Options)
                 {
-                    tw.WriteLine(AppLogic.QuoteCSV(O.FieldName) + ", " + AppLogic.QuoteCSV(D.Name) + ", " + AppLogic.QuoteCSV(D.Value));
+                    tw.WriteLine(AppLogic.QuoteCSV(lOptions.FieldName) + ", " + AppLogic.QuoteCSV(lOption.Name) + ", " + AppLogic.QuoteCSV(lOption.Value));
                 }
             }
             tw.Close();
