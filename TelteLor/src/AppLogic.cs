@@ -96,7 +96,7 @@ namespace TelteLor
         /// configured type is used. An unrecognized configured type first tries heads c, m and u,
         /// in that order. Returns true only when the user confirmed the dialog.
         /// </summary>
-        public bool selectRFIDInterface(string aTemplateFile, bool aSelect, bool aInitiailize)
+        public bool selectRFIDInterface(string aTemplateFile, bool aSelect, bool aInitialize)
         {
             bool changed = false;
 
@@ -150,7 +150,7 @@ namespace TelteLor
                 // Open the RFID selection dialog
                 if (!defaultSelected && (aSelect || configkey == null || configkey.Length == 0))
                 {
-                    changed = selectRFIDInterfaceDlg( configkey, aInitiailize );
+                    changed = selectRFIDInterfaceDlg( configkey, aInitialize );
                 }
                 else
                 {
@@ -160,7 +160,7 @@ namespace TelteLor
                     initializeInterface(configkey, false);
                     if (mInterface == null)
                     {
-                        changed = selectRFIDInterfaceDlg(configkey, aInitiailize);
+                        changed = selectRFIDInterfaceDlg(configkey, aInitialize);
                     }
                 }
             }
@@ -171,7 +171,7 @@ namespace TelteLor
                 initializeInterface(configkey, false);
                 if (mInterface == null)
                 {
-                    changed = selectRFIDInterfaceDlg(configkey, aInitiailize);
+                    changed = selectRFIDInterfaceDlg(configkey, aInitialize);
                 }
             }
             // configkey and prevkey are only assigned together, so this loads the template
@@ -1003,7 +1003,7 @@ namespace TelteLor
             {
                 // Checked before the StreamWriter opens, because opening creates the file. Checked
                 // later, a new file could not be told from an existing one.
-                bool append = File.Exists(aFileName);
+                bool fileExists = File.Exists(aFileName);
                 StreamWriter sw = new StreamWriter(aFileName, aAppend);
                 IEnumerator enumerator = holder.Data.GetEnumerator();
                 String headers = "Timestamp";
@@ -1017,13 +1017,13 @@ namespace TelteLor
                     if (values.Length > 0)
                         values += ",";
 
-                    string str1 = item.GetItemString("Value");
-                    if (str1.Length == 0)
-                        str1 = "0";
-                    values += QuoteCSV(str1);
+                    string value = item.GetItemString("Value");
+                    if (value.Length == 0)
+                        value = "0";
+                    values += QuoteCSV(value);
                 }
 
-                if ((aAppend && !append) || !aAppend)
+                if ((aAppend && !fileExists) || !aAppend)
                     sw.WriteLine(headers);
                 sw.WriteLine(values);
                 sw.Close();

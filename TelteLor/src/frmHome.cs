@@ -1963,14 +1963,14 @@ namespace TelteLor
             DataHolder templateHolder = Program.Logic.TemplateHolder;
             foreach (DataItem item in templateHolder.Data)
             {
-                string data = item.GetItemString("Name");
+                string name = item.GetItemString("Name");
                 // Fields with an empty or "true" visible value are offered; a name already listed
                 // is not added twice.
                 if (item.GetItemString("visible").Length == 0 || item.GetItemBool("visible"))
                     {
-                        if (!cmbPQueryField1.Items.Contains(data)) cmbPQueryField1.Items.Add(item.GetItemString("Name"));
-                        if (!cmbPQueryField2.Items.Contains(data)) cmbPQueryField2.Items.Add(item.GetItemString("Name"));
-                        if (!cmbPQueryField3.Items.Contains(data)) cmbPQueryField3.Items.Add(item.GetItemString("Name"));
+                        if (!cmbPQueryField1.Items.Contains(name)) cmbPQueryField1.Items.Add(item.GetItemString("Name"));
+                        if (!cmbPQueryField2.Items.Contains(name)) cmbPQueryField2.Items.Add(item.GetItemString("Name"));
+                        if (!cmbPQueryField3.Items.Contains(name)) cmbPQueryField3.Items.Add(item.GetItemString("Name"));
                     }
             }
         }
@@ -2295,19 +2295,19 @@ namespace TelteLor
             DataHolder databaseBlank = mDatabaseItems != null && mDatabaseItems.Count > 0 ? (DataHolder)mDatabaseItems[0] : null;
             foreach (DataItem item in templateHolder.Data)
             {
-                string data = item.GetItemString("Name");
+                string name = item.GetItemString("Name");
                 bool use = false;
                 if (databaseBlank != null)
                 {
-                    DataItem found = databaseBlank.GetField(data);
+                    DataItem found = databaseBlank.GetField(name);
                     string fieldname = found.GetItemString("Name");
-                    if (fieldname == data) use = true;
+                    if (fieldname == name) use = true;
                 }
                 if (use && (item.GetItemString("visible").Length == 0 || item.GetItemBool("visible")))
                 {
-                    if (!cmbDBQueryField1.Items.Contains(data)) cmbDBQueryField1.Items.Add(data);
-                    if (!cmbDBQueryField2.Items.Contains(data)) cmbDBQueryField2.Items.Add(data);
-                    if (!cmbDBQueryField3.Items.Contains(data)) cmbDBQueryField3.Items.Add(data);
+                    if (!cmbDBQueryField1.Items.Contains(name)) cmbDBQueryField1.Items.Add(name);
+                    if (!cmbDBQueryField2.Items.Contains(name)) cmbDBQueryField2.Items.Add(name);
+                    if (!cmbDBQueryField3.Items.Contains(name)) cmbDBQueryField3.Items.Add(name);
                 }
             }
         }
