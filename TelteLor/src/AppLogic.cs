@@ -707,7 +707,7 @@ namespace TelteLor
                                                 // else throws, is logged below and leaves the
                                                 // previous offset, and parsing continues with the
                                                 // next node.
-                                                aDH.DataOffset = (int)Convert.ToUInt16(reader.Value);
+                                                aDH.DataOffset = Convert.ToUInt16(reader.Value);
                                                 mOffset = aDH.DataOffset;
                                                 break;
                                             case "byteorder":
@@ -718,7 +718,7 @@ namespace TelteLor
                                                 aDH.ByteOrder = mByteOrder;
                                                 break;
                                             case "datalength":
-                                                aDH.DataLength = (uint)Convert.ToUInt16(reader.Value);
+                                                aDH.DataLength = Convert.ToUInt16(reader.Value);
                                                 break;
                                             case "memorybank":
                                                 aDH.MemoryBank = reader.Value;

@@ -1190,7 +1190,7 @@ namespace TelteLor
                 foreach (DataItem item in aDH.Data)
                 {
                     // Only fields marked visible are shown.
-                    if (((System.String)item.GetItem("visible")).ToString().CompareTo("true") == 0)
+                    if (((System.String)item.GetItem("visible")).CompareTo("true") == 0)
                     {
                         if (item.GetItemBool("usefieldvaluelist"))
                         {
@@ -1238,8 +1238,8 @@ namespace TelteLor
                 string label = aName;
                 int SCALE = 1;
                 int HEIGHT_OFFSET = 12;
-                int BOX_HEIGHT = (int)(23 * SCALE);
-                int VPOS_OFFSET = (int)(25 * SCALE);
+                int BOX_HEIGHT = 23 * SCALE;
+                int VPOS_OFFSET = 25 * SCALE;
 
                 ValidateTextbox tb = new ValidateTextbox();
                 // Boxes are named "optb" and labels "oplbl", each followed by
@@ -1305,8 +1305,8 @@ namespace TelteLor
                 string label = aName;
                 int SCALE = 1;
                 int HEIGHT_OFFSET = 12;
-                int BOX_HEIGHT = (int)(23 * SCALE);
-                int VPOS_OFFSET = (int)(25 * SCALE);
+                int BOX_HEIGHT = 23 * SCALE;
+                int VPOS_OFFSET = 25 * SCALE;
 
                 ValidateComboBox cb = new ValidateComboBox();
                 cb.Name = "optb" + ControlNameFromLabel(aName);
@@ -1372,8 +1372,8 @@ namespace TelteLor
                 // First the label
                 string label = aName;
                 int SCALE = 1;
-                int BOX_HEIGHT = (int)(23 * SCALE);
-                int VPOS_OFFSET = (int)(25 * SCALE);
+                int BOX_HEIGHT = 23 * SCALE;
+                int VPOS_OFFSET = 25 * SCALE;
 
                 ValidateIncrementbox ai = new ValidateIncrementbox();
                 ai.Name = "optb" + ControlNameFromLabel(aName);
@@ -1664,7 +1664,7 @@ namespace TelteLor
                             {
                                 // The "u" path reads from Program.Logic.MemoryBank; the other path
                                 // passes 0 as the bank.
-                                mReadThread = Program.Logic.RFID.ReadContinuous((uint)Program.Logic.TemplateHolder.DataOffset, (uint)Program.Logic.TemplateHolder.DataLength, Program.Logic.MemoryBank);
+                                mReadThread = Program.Logic.RFID.ReadContinuous((uint)Program.Logic.TemplateHolder.DataOffset, Program.Logic.TemplateHolder.DataLength, Program.Logic.MemoryBank);
                                 // Handlers are attached before StartReading, so they are in place
                                 // before the thread starts.
                                 mReadThread.ReadCompleteEvent += new ReadThread.ReadCompleteDelegate(handleReadComplete);
@@ -1680,7 +1680,7 @@ namespace TelteLor
                                 // any letter case. The other path beeps only on soundonsuccess or
                                 // soundonerror.
                                 if (Program.RFIDConfig.getAppSettingValue("soundonsuccess") == "true" || Program.RFIDConfig.getAppSettingValue("TurnOffBeep").ToLower() == "false") Program.PlaySuccess();
-                                readData = Program.Logic.RFID.Read((uint)Program.Logic.TemplateHolder.DataOffset, (uint)Program.Logic.TemplateHolder.DataLength);
+                                readData = Program.Logic.RFID.Read((uint)Program.Logic.TemplateHolder.DataOffset, Program.Logic.TemplateHolder.DataLength);
                                 tmrReadTimer.Enabled = false;
                                 // An empty string from Read signals failure; GetErrorString
                                 // supplies the reason.
@@ -1717,7 +1717,7 @@ namespace TelteLor
                         useContinuous = Program.RFIDConfig.getAppSettingValue("continuous") == "true";
                         if (useContinuous)
                         {
-                            mReadThread = Program.Logic.RFID.ReadContinuous((uint)Program.Logic.TemplateHolder.DataOffset, (uint)Program.Logic.TemplateHolder.DataLength, 0);
+                            mReadThread = Program.Logic.RFID.ReadContinuous((uint)Program.Logic.TemplateHolder.DataOffset, Program.Logic.TemplateHolder.DataLength, 0);
                             mReadThread.ReadCompleteEvent += new ReadThread.ReadCompleteDelegate(handleReadComplete);
                             mReadThread.ReadErrorEvent += new ReadThread.ReadErrorDelegate(handleReadError);
                             btnReadData.Text = "Stop";
@@ -1728,7 +1728,7 @@ namespace TelteLor
                         {
                             string readData = "";
                             if (Program.RFIDConfig.getAppSettingValue("soundonsuccess") == "true") Program.PlaySuccess();
-                            readData = Program.Logic.RFID.Read((uint)Program.Logic.TemplateHolder.DataOffset, (uint)Program.Logic.TemplateHolder.DataLength);
+                            readData = Program.Logic.RFID.Read((uint)Program.Logic.TemplateHolder.DataOffset, Program.Logic.TemplateHolder.DataLength);
                             tmrReadTimer.Enabled = false;
                             if (readData == "")
                             {
@@ -2139,7 +2139,7 @@ namespace TelteLor
                 try
                 {
                     if (Program.RFIDConfig.getAppSettingValue("soundonsuccess") == "true") Program.PlaySuccess();
-                    readData = Program.Logic.RFID.Read((uint)Program.Logic.TemplateHolder.DataOffset, (uint)Program.Logic.TemplateHolder.DataLength);
+                    readData = Program.Logic.RFID.Read((uint)Program.Logic.TemplateHolder.DataOffset, Program.Logic.TemplateHolder.DataLength);
                     if (readData == "")
                     {
                         picPQueryStatus.BackColor = System.Drawing.Color.Red;
@@ -2379,7 +2379,7 @@ namespace TelteLor
                 try
                 {
                     if (Program.RFIDConfig.getAppSettingValue("soundonsuccess") == "true") Program.PlaySuccess();
-                    readData = Program.Logic.RFID.Read((uint)Program.Logic.TemplateHolder.DataOffset, (uint)Program.Logic.TemplateHolder.DataLength);
+                    readData = Program.Logic.RFID.Read((uint)Program.Logic.TemplateHolder.DataOffset, Program.Logic.TemplateHolder.DataLength);
                     if (readData == "")
                     {
                         if (Program.RFIDConfig.getAppSettingValue("soundonerror") == "true") Program.PlayFail();
