@@ -1903,7 +1903,7 @@ namespace TelteLor
                 }
                 catch (Exception ex)
                 {
-                    Logger.append("frmHome - btnWriteData_Click - " + ex.Message, 0);
+                    Logger.append("frmHome - btnWriteData_Click - " + ex.Message, Logger.ALL);
                     setOperationStatusColor(System.Drawing.Color.Red);
                     Cursor.Current = Cursors.Default;
                     MessageBox.Show(Properties.Resources.WriteDataFailed + ": " + ex.Message);
