@@ -192,7 +192,6 @@ namespace TelteLor
             frmSelectType dlg = new frmSelectType();
             if (aRFIDType != null && aRFIDType.Length > 0)
                 dlg.SetType(aRFIDType);
-            string current = aRFIDType;
             if (dlg.ShowDialog() == DialogResult.OK)
             {
                 changed = true;
@@ -1343,8 +1342,6 @@ namespace TelteLor
                     string code = template.GetItemString("code");
                     int length = template.GetItemInt("length");
                     bool signed = template.GetItemBool("signed");
-                    bool autoinc = template.GetItemBool("autoincrement");
-                    bool usefieldlist = template.GetItemBool("usefieldvaluelist");
 
                     // loop through entire database
                     foreach (DataHolder holder in aDatabase)

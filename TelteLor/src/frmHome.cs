@@ -1237,7 +1237,6 @@ namespace TelteLor
                 // First the label
                 string label = aName;
                 int SCALE = 1;
-                int HEIGHT_OFFSET = 12;
                 int BOX_HEIGHT = 23 * SCALE;
                 int VPOS_OFFSET = 25 * SCALE;
 
@@ -1304,7 +1303,6 @@ namespace TelteLor
                 // First the label
                 string label = aName;
                 int SCALE = 1;
-                int HEIGHT_OFFSET = 12;
                 int BOX_HEIGHT = 23 * SCALE;
                 int VPOS_OFFSET = 25 * SCALE;
 
@@ -1500,7 +1498,6 @@ namespace TelteLor
                             while (ie.MoveNext() && !bFound) // Trolling for matches
                             {
                                 item = (DataItem)ie.Current;
-                                IDictionaryEnumerator ide = item.GetEnum();
                                 if ("optb" + ControlNameFromLabel((string)item.GetItem("Name")) == x.Name)
                                 {
                                     item.SetItem("Value", textval);
