@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Xml;
 using System.IO;
@@ -628,11 +627,9 @@ namespace TelteLor
 
         protected bool ReadTemplate(string aTemplateFile)
         {
-            bool success = true;
             // Values are ignored and no comparison template is given, so any well-formed template
             // is accepted.
-            success = ReadXML(TemplateHolder, null, aTemplateFile, true);
-            return success;
+            return ReadXML(TemplateHolder, null, aTemplateFile, true);
         } // end ReadTemplate
 
         /// <summary>
@@ -1348,8 +1345,7 @@ namespace TelteLor
                     {
                         int i = 0;
                         bool found = false;
-                        List<DataItem> dataitems = holder.Data;
-                        foreach (DataItem dataitem in dataitems)
+                        foreach (DataItem dataitem in holder.Data)
                         {
                             found = false;
                             // Field names are compared case-insensitively. i is the position in

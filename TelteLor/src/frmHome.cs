@@ -1096,9 +1096,7 @@ namespace TelteLor
 
         private TabPage getCurrentTab()
         {
-            TabPage treturn = null;
-            treturn = tabMain.TabPages[tabMain.SelectedIndex];
-            return treturn;
+            return tabMain.TabPages[tabMain.SelectedIndex];
         }
 
         /// <summary>
@@ -1125,11 +1123,10 @@ namespace TelteLor
             {
                 cmbTemplate.Items.Add(ide.Key);
             }
-            string currentTname = Program.CurrentTemplateName;
             // When the current name is among the items, this selection can raise
             // cmbTemplate_SelectedIndexChanged, which loads the template while the form is still
             // being built.
-            cmbTemplate.SelectedItem = currentTname;
+            cmbTemplate.SelectedItem = Program.CurrentTemplateName;
         }
 
         private void tmrReadTimer_Tick(object sender, System.EventArgs e)
@@ -1685,8 +1682,7 @@ namespace TelteLor
                                 {
                                     setOperationStatusColor(System.Drawing.Color.Red);
                                     if (Program.RFIDConfig.getAppSettingValue("soundonerror") == "true" || Program.RFIDConfig.getAppSettingValue("TurnOffBeep").ToLower() == "false") Program.PlayFail();
-                                    string message = "Error - " + Program.Logic.RFID.GetErrorString();
-                                    MessageBox.Show(message);
+                                    MessageBox.Show("Error - " + Program.Logic.RFID.GetErrorString());
                                 }
                                 else
                                 {
@@ -1731,8 +1727,7 @@ namespace TelteLor
                             {
                                 setOperationStatusColor(System.Drawing.Color.Red);
                                 if (Program.RFIDConfig.getAppSettingValue("soundonerror") == "true") Program.PlayFail();
-                                string message = "Error - " + Program.Logic.RFID.GetErrorString();
-                                MessageBox.Show(message);
+                                MessageBox.Show("Error - " + Program.Logic.RFID.GetErrorString());
                             }
                             else
                             {
@@ -2145,8 +2140,7 @@ namespace TelteLor
                             MessageBox.Show(Properties.Resources.TagIDNotPresent);
                         else
                         {
-                            string message = "Error - " + Program.Logic.RFID.GetErrorString();
-                            MessageBox.Show(message);
+                            MessageBox.Show("Error - " + Program.Logic.RFID.GetErrorString());
                         }
                     }
                     else
@@ -2264,8 +2258,7 @@ namespace TelteLor
             {
                 cmbDBQueryDatabase.Items.Add(ide.Key);
             }
-            string currentTname = Program.CurrentDatabaseName;
-            cmbDBQueryDatabase.SelectedItem = currentTname;
+            cmbDBQueryDatabase.SelectedItem = Program.CurrentDatabaseName;
         }
         private void initializeDBQueryFieldLists()
         {
@@ -2385,8 +2378,7 @@ namespace TelteLor
                             MessageBox.Show(Properties.Resources.TagIDNotPresent);
                         else
                         {
-                            string message = "Error - " + Program.Logic.RFID.GetErrorString();
-                            MessageBox.Show(message);
+                            MessageBox.Show("Error - " + Program.Logic.RFID.GetErrorString());
                         }
                     }
                     else
