@@ -463,7 +463,7 @@ namespace TelteLor
             }
 
             return success;
-        } // end SaveFile()
+        } // end SaveCSVFile()
 
         /// <summary>
         /// Reads every row of a CSV file as its own copy of aDH, for use as a search list. Every
@@ -847,7 +847,7 @@ namespace TelteLor
 
             return success;
         } // end SaveXML
-        #endregion File Operations
+        #endregion Data Operations
 
         #region Data Operations
         protected bool ReadCSVLists(DataHolder aDH, string aFileName)
