@@ -70,7 +70,7 @@ namespace RFID
             }
             catch (Exception ex)
             {
-                Logger.append("RFIDInterface - Initialize - " + ex.Message.ToString(), Logger.ALL);
+                Logger.append("RFIDInterface - Initialize - " + ex.Message, Logger.ALL);
                 bRetVal = false;
             }
             return bRetVal;
@@ -97,7 +97,7 @@ namespace RFID
             }
             catch (Exception ex)
             {
-                Logger.append("RFIDInterface - Initialize - " + ex.Message.ToString(), Logger.ALL);
+                Logger.append("RFIDInterface - Initialize - " + ex.Message, Logger.ALL);
                 bRetVal = false;
             }
             return bRetVal;
@@ -208,7 +208,7 @@ namespace RFID
             }
             catch (Exception ex)
             {
-                Logger.append("RFIDInterface - Read - " + ex.Message.ToString(), Logger.ALL);
+                Logger.append("RFIDInterface - Read - " + ex.Message, Logger.ALL);
                 this.mErrorString = "Error: " + ex.Message;
             }
             finally
@@ -243,7 +243,7 @@ namespace RFID
             }
             catch (Exception ex)
             {
-                Logger.append("RFIDInterface - Read - " + ex.Message.ToString(), Logger.ALL);
+                Logger.append("RFIDInterface - Read - " + ex.Message, Logger.ALL);
                 this.mErrorString = "Error: " + ex.Message;
                 strRetVal = "";
             }
@@ -276,7 +276,7 @@ namespace RFID
             }
             catch (Exception ex)
             {
-                Logger.append("RFIDInterface - ReadContinuous - " + ex.Message.ToString(), Logger.ALL);
+                Logger.append("RFIDInterface - ReadContinuous - " + ex.Message, Logger.ALL);
                 this.mErrorString = "Error: " + ex.Message;
                 CloseReader();
             }
@@ -319,7 +319,7 @@ namespace RFID
             }
             catch (Exception ex)
             {
-                Logger.append("RFIDInterface C - CloseReader exception - " + ex.Message.ToString(), Logger.ALL);
+                Logger.append("RFIDInterface C - CloseReader exception - " + ex.Message, Logger.ALL);
             }
             return bRetVal;
         }
@@ -359,7 +359,7 @@ namespace RFID
             }
             catch (Exception ex)
             {
-                Logger.append("RFIDInterface - Write - " + ex.Message.ToString(), Logger.ALL);
+                Logger.append("RFIDInterface - Write - " + ex.Message, Logger.ALL);
                 this.mErrorString = "Error: " + ex.Message;
                 bRetVal = false;
             }
@@ -400,7 +400,7 @@ namespace RFID
             }
             catch (Exception ex)
             {
-                Logger.append("RFIDInterface - GetStatus - " + ex.Message.ToString(), Logger.ALL);
+                Logger.append("RFIDInterface - GetStatus - " + ex.Message, Logger.ALL);
             }
             return retVal;
         }
@@ -418,7 +418,7 @@ namespace RFID
             }
             catch (Exception ex)
             {
-                Logger.append("RFIDInterface - GetDLLVersion - " + ex.Message.ToString(), Logger.ALL);
+                Logger.append("RFIDInterface - GetDLLVersion - " + ex.Message, Logger.ALL);
             }
             return retVal;
         }
@@ -434,7 +434,7 @@ namespace RFID
             }
             catch (Exception ex)
             {
-                Logger.append("RFIDInterface - GetDateOfRelease - " + ex.Message.ToString(), Logger.ALL);
+                Logger.append("RFIDInterface - GetDateOfRelease - " + ex.Message, Logger.ALL);
             }
             return retVal;
         }
@@ -450,7 +450,7 @@ namespace RFID
             }
             catch (Exception ex)
             {
-                Logger.append("RFIDInterface - GetSystemType - " + ex.Message.ToString(), Logger.ALL);
+                Logger.append("RFIDInterface - GetSystemType - " + ex.Message, Logger.ALL);
             }
             return retVal;
         }
@@ -468,7 +468,7 @@ namespace RFID
             }
             catch (Exception ex)
             {
-                Logger.append("RFIDInterface - LoadSettings - " + ex.Message.ToString(), Logger.ALL);
+                Logger.append("RFIDInterface - LoadSettings - " + ex.Message, Logger.ALL);
                 retVal = false;
             }
             return retVal;

@@ -57,15 +57,15 @@ namespace RFID
             }
             catch (InvalidOperationException e)
             {
-                Logger.append("RFIDInterface - Constructor - " + e.Message.ToString(), Logger.ALL);
+                Logger.append("RFIDInterface - Constructor - " + e.Message, Logger.ALL);
             }
             catch (InvalidUsageException e)
             {
-                Logger.append("RFIDInterface - Constructor - " + e.Message.ToString(), Logger.ALL);
+                Logger.append("RFIDInterface - Constructor - " + e.Message, Logger.ALL);
             }
             catch (Exception e)
             {
-                Logger.append("RFIDInterface - Constructor - " + e.Message.ToString(), Logger.ALL);
+                Logger.append("RFIDInterface - Constructor - " + e.Message, Logger.ALL);
             }
         }
 
@@ -287,7 +287,7 @@ namespace RFID
             }
             catch (Exception e)
             {
-                Logger.append("RFIDInterface - ResetToFactory - " + e.Message.ToString(), Logger.ALL);
+                Logger.append("RFIDInterface - ResetToFactory - " + e.Message, Logger.ALL);
             }
 
             return this.mConfig;
@@ -328,7 +328,7 @@ namespace RFID
             }
             catch (Exception e)
             {
-                Logger.append("RFIDInterface - ClearReports - " + e.Message.ToString(), Logger.ALL);
+                Logger.append("RFIDInterface - ClearReports - " + e.Message, Logger.ALL);
             }
         }
 
@@ -356,7 +356,7 @@ namespace RFID
             }
             catch (Exception e)
             {
-                Logger.append("RFIDInterface - Initialize - " + e.Message.ToString(), Logger.ALL);
+                Logger.append("RFIDInterface - Initialize - " + e.Message, Logger.ALL);
                 rsVal = false;
             }
 
@@ -422,7 +422,7 @@ namespace RFID
                 }
                 catch (Exception e)
                 {
-                    Logger.append("RFIDInterface - CloseReader - " + e.Message.ToString(), Logger.ALL);
+                    Logger.append("RFIDInterface - CloseReader - " + e.Message, Logger.ALL);
                 }
             }
 
@@ -461,7 +461,7 @@ namespace RFID
                 }
                 catch (Exception e)
                 {
-                    Logger.append("RFIDInterface - ReadBank - " + e.Message.ToString(), Logger.ALL);
+                    Logger.append("RFIDInterface - ReadBank - " + e.Message, Logger.ALL);
                     tagData = null;
                 }
             }
@@ -739,7 +739,7 @@ namespace RFID
             }
             catch (Exception e)
             {
-                Logger.append("RFIDInterface - GetStatus - " + e.Message.ToString(), Logger.ALL);
+                Logger.append("RFIDInterface - GetStatus - " + e.Message, Logger.ALL);
             }
 
             return rsVal;
@@ -772,7 +772,7 @@ namespace RFID
             }
             catch (Exception e)
             {
-                Logger.append("RFIDInterface - GetDLLVersion - " + e.Message.ToString(), Logger.ALL);
+                Logger.append("RFIDInterface - GetDLLVersion - " + e.Message, Logger.ALL);
             }
 
             return rsVal;
